@@ -674,7 +674,7 @@ public class BattleScene : MonoBehaviour
                 }
             }
             if (pointsEarned > 0)
-                Score.Instance.AddScoreTodos(pointsEarned);
+                Score.Instance.AddScoreTodos(pointsEarned, false);
 
             OnBattleEnded?.Invoke();
             GameManager.JogoPausado = false;

@@ -42,7 +42,7 @@ public class InimigoCagao : Explosivo {
         if (other.CompareTag("Player") && vidaInimigo.vidaAtual > 0) {
             // Touching a player kills this enemy right away, with no delay. Online it is sent to
             // all clients.
-            if(Photon.Pun.PhotonNetwork.OfflineMode) vidaInimigo.Morrer(false);
+            if(Photon.Pun.PhotonNetwork.OfflineMode) vidaInimigo.Morrer(false, -1);
             else photonView.RPC("Morrer", Photon.Pun.RpcTarget.All, false, -1);
         }
     }

@@ -43,7 +43,7 @@ public class InimigoExplosivo : Explosivo
         // Touching a player while alive makes it die and explode; the master sends it to everyone.
         if (other.CompareTag("Player") && vidaInimigo.vidaAtual > 0)
         {
-            if(Photon.Pun.PhotonNetwork.OfflineMode) vidaInimigo.Morrer(false);
+            if(Photon.Pun.PhotonNetwork.OfflineMode) vidaInimigo.Morrer(false, -1);
             else photonView.RPC("Morrer", Photon.Pun.RpcTarget.All, false, -1);
         }
     }

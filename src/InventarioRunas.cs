@@ -91,7 +91,7 @@ public class InventarioRunas : MonoBehaviour
             //Verifica se o jogador ja esta com a runa "Precificado"
             if(inventario[i].Runa.ID == 7 && !SaveManager.Instance.RuneRefound)
             {
-                SaveManager.Instance.SetRuneRefound(true);
+                SaveManager.Instance.SetRuneRefound(true, true);
                 MoedaManager.Instance.AddSaldoJogador(2000, true);
                 runaRemovida = i;
             }

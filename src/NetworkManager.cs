@@ -41,7 +41,7 @@ public class NetworkManager : MonoBehaviourPunCallbacks
 
         PhotonNetwork.NickName = nome;
 
-        lobby.ShowConnectionStatus(Idioma.Instance.GetText("CONEXAO_CONECTANDO"));
+        lobby.ShowConnectionStatus(Idioma.Instance.GetText("CONEXAO_CONECTANDO"), false);
         if (string.IsNullOrEmpty(region))
         {
             PhotonNetwork.ConnectUsingSettings();
@@ -110,11 +110,11 @@ public class NetworkManager : MonoBehaviourPunCallbacks
     #region MonoBehaviourPunCallbacks Callbacks
     public override void OnConnected()
     {
-        lobby.ShowConnectionStatus(Idioma.Instance.GetText("CONEXAO_CONECTANDO_MASTER"));
+        lobby.ShowConnectionStatus(Idioma.Instance.GetText("CONEXAO_CONECTANDO_MASTER"), false);
     }
     public override void OnConnectedToMaster()
     {
-        lobby.ShowConnectionStatus(Idioma.Instance.GetText("CONEXAO_CONECTADO"));
+        lobby.ShowConnectionStatus(Idioma.Instance.GetText("CONEXAO_CONECTADO"), false);
     }
     public override void OnJoinRandomFailed(short returnCode, string message)
     {

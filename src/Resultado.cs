@@ -259,7 +259,7 @@ public class Resultado : MonoBehaviour
 
         if(salvarHighScore)
         {
-            SaveManager.Instance.SalvarHighscore(novoHighScore);
+            SaveManager.Instance.SalvarHighscore(novoHighScore, true);
             txtHighScore.SetActive(true);
         }
     }

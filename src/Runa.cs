@@ -2,6 +2,10 @@ using UnityEngine;
 
 [System.Serializable]
 public class Runa {
+    // Values of Tipo: PESSOAL ("fortificada") is sold once and kept; EFEITO_GLOBAL ("frágil")
+    // stacks and is used up in a match.
+    public enum TipoRuna { PESSOAL = 0, EFEITO_GLOBAL = 1 }
+
     public int ID { get; set; }
     public int Preco { get; set; }
     public int Tipo { get; set; }

@@ -1,0 +1,29 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Fixed-step timer driven from a MonoBehaviour's Update: each Update adds the frame time and calls
+/// back once for every whole step elapsed, passing the step. The remainder carries over.
+/// </summary>
+public class CustomFixedUpdate
+{
+    private readonly float timeStep;
+    private readonly Action<float> callback;
+    private float acumulado;
+
+    public CustomFixedUpdate(float timeStep, Action<float> callback)
+    {
+        this.timeStep = timeStep;
+        this.callback = callback;
+    }
+
+    public void Update()
+    {
+        acumulado += Time.deltaTime;
+        while (acumulado >= timeStep)
+        {
+            acumulado -= timeStep;
+            callback(timeStep);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Shared helpers, imported with using static; none are in use.
+/// </summary>
+public static class Utils
+{
+}
