@@ -17,7 +17,11 @@ namespace UnityEngine {
     [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public class RequireComponent : Attribute { public RequireComponent(Type type) { } public RequireComponent(Type a, Type b) { } }
+    public class RequireComponent : Attribute {
+        public readonly Type[] tipos;
+        public RequireComponent(Type type) { tipos = new[] { type }; }
+        public RequireComponent(Type a, Type b) { tipos = new[] { a, b }; }
+    }
 }
 
 namespace UnityEngine.Serialization {

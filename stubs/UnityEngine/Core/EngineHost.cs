@@ -174,6 +174,7 @@ namespace UnityEngine {
             if (!cenas.TryGetValue(nome, out var cena)) { Debug.LogError("Scene '" + nome + "' is not registered"); return; }
             foreach (GameObject raiz in GameObject.Raizes()) if (!raiz.persistente) DestruirAgora(raiz);
             SceneManagement.SceneManager.ativa = new SceneManagement.Scene(nome, cena.indice);
+            Debug.Log("Scene loaded: " + nome);
             Time.timeSinceLevelLoad = 0;
             Construir(cena.construtor);
         }
@@ -183,7 +184,7 @@ namespace UnityEngine {
             int inicio = objetos.Count;
             bool antes = carregando;
             carregando = true;
-            try { builder(); } finally { carregando = antes; }
+            try { builder(); } catch (Exception e) { Debug.LogException(e); } finally { carregando = antes; }
             if (antes) return;
             foreach (GameObject go in objetos.Skip(inicio).ToArray())
                 if (go && go.activeInHierarchy)

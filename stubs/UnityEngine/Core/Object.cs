@@ -49,6 +49,9 @@ namespace UnityEngine {
         }
 
         public static T FindObjectOfType<T>() { return FindObjectsOfType<T>().FirstOrDefault(); }
+        public static Object FindObjectOfType(Type type) {
+            return EngineHost.objetos.Where(g => g && g.activeInHierarchy).SelectMany(g => g.componentes).FirstOrDefault(type.IsInstanceOfType);
+        }
         public static T[] FindObjectsOfType<T>() {
             var lista = new List<T>();
             foreach (GameObject go in EngineHost.objetos.ToArray()) {

@@ -7,6 +7,7 @@ using System.Linq;
 namespace UnityEngine {
     public class TextAsset : Object {
         public string text { get; internal set; }
+        public override string ToString() { return text; }
     }
 
     public static class Resources {
