@@ -26,7 +26,6 @@ namespace Host {
             menu.carregandoDisplay.SetActive(false);
             var dialogo = Preencher(Add<DialogoManager>("Dicas", menu.carregandoDisplay.transform));
             dialogo.KEY = "LOADING_DICAS";
-            dialogo.iniciarAuto = false;
             menu.dialogosCarregando = new[] { dialogo };
             var loadLevel = Preencher(Add<LoadLevel>("LoadLevel"));
             loadLevel.transitionEffect = menu.transitionEffect;
@@ -79,14 +78,16 @@ namespace Host {
                 p.secreto = i == 3;
                 p.preco = 1500 * i;
                 p.lojaRunas = lojaRunas;
+                p.renderers = new Renderer[] { Add<SkinnedMeshRenderer>("Modelo", p.transform) };
                 selecaoPersonagem.personagens[i] = p;
             }
             var skins = personagensObj.GetComponent<SkinSelection>();
             skins.characters = System.Array.ConvertAll(selecaoPersonagem.personagens, p => p.gameObject);
             skins.startButtons = new GameObject[0];
             skins.skinSlotTemplate = Prefab<SkinSlot>("SkinSlot");
+            skins.buttonBuy = Ui("SkinComprar", canvas.transform, typeof(Button), typeof(UIBeautify)).GetComponent<Button>();
 
-            var leaderboard = Add<Leaderboard>("Leaderboard", canvas.transform);
+            var leaderboard = Add<Leaderboard>("Ranking", canvas.transform);
             leaderboard.registroTemplate = Prefab<LeaderboardRegistro>("LeaderboardRegistro");
 
             var lobby = Add<Lobby>("Lobby");
@@ -99,30 +100,119 @@ namespace Host {
             lobby.eventSystem = es;
             lobby.maps = selecaoMapa.mapas;
             lobby.characters = Objetos("PersonagemLobby", Personagens.Length);
+            lobby.entriesPanel = Ui("Lobby", canvas.transform);
             lobby.entries = new LobbyEntry[lobby.maxPlayers];
-            for (int i = 0; i < lobby.entries.Length; i++) lobby.entries[i] = Preencher(Add<LobbyEntry>("LobbyEntry" + i, canvas.transform));
+            for (int i = 0; i < lobby.entries.Length; i++) {
+                lobby.entries[i] = Preencher(Add<LobbyEntry>("LobbyEntry" + i, lobby.entriesPanel.transform));
+                Ui("Convidar", lobby.entries[i].transform, typeof(Button));
+            }
             menu.lobby = lobby;
+
+            Opcoes opcoes = Object.FindObjectOfType<Opcoes>();
+            // The tabs (lore, lobby, ranking), cycled with NextTab and PreviousTab.
+            GameObject abas = Ui("Abas", canvas.transform, typeof(NavigationTab), typeof(ToggleGroup), typeof(CanvasGroup));
+            var nav = abas.GetComponent<NavigationTab>();
+            nav.canvasGroup = abas.GetComponent<CanvasGroup>();
+            nav.overlayMenu = opcoes.canvas.gameObject;
+            nav.joystickIndicators = new GameObject[0];
+            GameObject historia = Ui("Historia", canvas.transform);
+            Rotulo(historia, "LOBBY_HISTORIA");
+            GameObject[] paineis = { historia, lobby.entriesPanel, leaderboard.gameObject };
+            string[] chaves = { "LOBBY_HISTORIA", "LOBBY_TITULO", "MENU_RANKING" };
+            nav.tabs = new Toggle[paineis.Length];
+            for (int i = 0; i < paineis.Length; i++) {
+                int k = i;
+                Toggle t = Ui("Aba" + paineis[i].name, abas.transform, typeof(Toggle), typeof(UITab)).GetComponent<Toggle>();
+                t.group = abas.GetComponent<ToggleGroup>();
+                t.isOn = i == 0;
+                var visivel = Com(paineis[i], typeof(CanvasGroup)) as CanvasGroup;
+                visivel.alpha = i == 0 ? 1 : 0;
+                t.onValueChanged.AddListener(v => { nav.UpdateCurrent(k); visivel.alpha = v ? 1 : 0; visivel.blocksRaycasts = v; });
+                Rotulo(t.gameObject, chaves[i]);
+                nav.tabs[i] = t;
+            }
+            lobby.navigationTab = nav;
+            lobby.loreTab = nav.tabs[0];
+            lobby.lobbyTab = nav.tabs[1];
 
             // Every reference the builder did not set is a child holding what its field asks for.
             foreach (Component c in new Component[] { menu, selecaoPersonagem, skins, selecaoMapa, lojaRunas, inventario, leaderboard, lobby })
                 Preencher(c);
 
-            // The menu's buttons, wired as the inspector wires them.
+            // The lists scroll their slots' panel.
+            lojaRunas.smartScroll.GetComponent<ScrollRect>().content = (RectTransform)lojaRunas.slotPanel;
+            inventario.smartScroll.GetComponent<ScrollRect>().content = inventario.slotPanel.GetComponent<RectTransform>();
+            skins.smartScroll.GetComponent<ScrollRect>().content = skins.slotsPanel.GetComponent<RectTransform>();
+
+            selecaoPersonagem.botaoConfirmar.name = "PersonagemConfirmar";
+            selecaoPersonagem.botaoDesbloquear.name = "PersonagemDesbloquear";
+            selecaoPersonagem.botaoProximo.name = "PersonagemProximo";
+            selecaoPersonagem.botaoAnterior.name = "PersonagemAnterior";
+            selecaoMapa.botaoConfirmar.name = "MapaConfirmar";
+            selecaoMapa.botaoDesbloquear.name = "MapaDesbloquear";
+            selecaoMapa.botaoProximo.name = "MapaProximo";
+            selecaoMapa.botaoAnterior.name = "MapaAnterior";
+
+            // The menu's buttons, wired as the inspector wires them, with their labels.
             Transform botoes = Ui("Botoes", canvas.transform).transform;
-            menu.botaoJogar = Botao("Jogar", botoes, () => { menu.SetMultiplayer(false); selecaoPersonagem.AbrirSelecaoPersonagem(false); });
-            Botao("Online", botoes, () => { menu.SetMultiplayer(true); menu.Jogar(); });
-            Botao("Loja", botoes, lojaRunas.AbrirLoja);
-            Botao("Opcoes", botoes, () => Object.FindObjectOfType<Opcoes>().ToggleMenuOpcoes(true));
-            Obj("Sair", botoes, typeof(Button), typeof(QuitGame)).GetComponent<Button>().onClick.AddListener(() => Object.FindObjectOfType<QuitGame>().FecharJogo());
-            Obj("Link", botoes, typeof(Button), typeof(Link)).GetComponent<Button>().onClick.AddListener(() => Object.FindObjectOfType<Link>().OpenFacebook());
+            GameObject jogar = Ui("Jogar", botoes, typeof(MultiImageButton), typeof(ButtonEffect));
+            jogar.GetComponent<Button>().onClick.AddListener(() => { menu.SetMultiplayer(false); selecaoPersonagem.AbrirSelecaoPersonagem(false); });
+            menu.botaoJogar = jogar;
+            var grupo = Add<BotaoGrupo>("Dica", jogar.transform);
+            grupo.botaoTeclado = Ui("Teclado", grupo.transform);
+            grupo.botaoJoystick = Ui("Joystick", grupo.transform);
+            Rotulo(jogar, "MENU_JOGAR");
+            Rotulo(Botao("Online", botoes, () => { menu.SetMultiplayer(true); menu.Jogar(); }), "MENU_ONLINE");
+            Rotulo(Botao("Loja", botoes, lojaRunas.AbrirLoja), "MENU_LOJA");
+            Rotulo(Botao("Opcoes", botoes, () => opcoes.ToggleMenuOpcoes(true)), "MENU_OPCOES");
+            var sair = Ui("Sair", botoes, typeof(Button), typeof(ButtonEffect), typeof(QuitGame)).GetComponent<QuitGame>();
+            sair.GetComponent<Button>().onClick.AddListener(sair.FecharJogo);
+            Rotulo(sair.gameObject, "MENU_SAIR");
+            var link = Ui("Link", botoes, typeof(Button), typeof(Link)).GetComponent<Link>();
+            link.GetComponent<Button>().onClick.AddListener(link.OpenFacebook);
+            Add<ToggleCursor>("Cursor").cursorMenu = new Texture2D();
+
             Ligar(selecaoPersonagem.botaoProximo, selecaoPersonagem.SelecionarProximo);
             Ligar(selecaoPersonagem.botaoAnterior, selecaoPersonagem.SelecionarAnterior);
             Ligar(selecaoPersonagem.botaoConfirmar, () => { selecaoPersonagem.FecharSelecaoPersonagem(true); selecaoMapa.AbrirSelecaoMapa(true); });
             Ligar(selecaoPersonagem.botaoDesbloquear, selecaoPersonagem.Desbloquear);
+            Rotulo(selecaoPersonagem.botaoConfirmar, "MENU_CONFIRMAR");
+            GameObject voltar = Botao("PersonagemVoltar", selecaoPersonagem.canvas.transform, () => {
+                selecaoPersonagem.FecharSelecaoPersonagem(false);
+                menu.PosicionarCamera(0);
+            });
+            var navVoltar = voltar.AddComponent<NavigationButton>();
+            navVoltar.actionName = "Cancel";
+            navVoltar.overlayMenu = opcoes.canvas.gameObject;
+            Rotulo(voltar, "MENU_VOLTAR");
+            Add<UISelectOnEnable>("Selecao", selecaoPersonagem.canvas.transform).selectable = selecaoPersonagem.botaoConfirmar;
             Ligar(selecaoMapa.botaoProximo, selecaoMapa.SelecionarProximo);
             Ligar(selecaoMapa.botaoAnterior, selecaoMapa.SelecionarAnterior);
             Ligar(selecaoMapa.botaoConfirmar, () => { selecaoMapa.Confirmar(); menu.Jogar(); });
             Ligar(selecaoMapa.botaoDesbloquear, selecaoMapa.Desbloquear);
+            Rotulo(selecaoMapa.botaoConfirmar.gameObject, "MENU_CONFIRMAR");
+
+            // The options list scrolls to the picker selected with the gamepad.
+            var rolagem = Add<SmartScroll>("Rolagem", opcoes.canvas.transform);
+            rolagem.GetComponent<ScrollRect>().content = Ui("Conteudo", rolagem.transform).GetComponent<RectTransform>();
+            foreach (Component c in new Component[] { opcoes.dropdownIdioma, opcoes.toggleAutoAim }) {
+                c.transform.SetParent(rolagem.GetComponent<ScrollRect>().content, false);
+                c.gameObject.AddComponent<SmartScrollSelectable>().smartScroll = rolagem;
+            }
+            var debug = Add<DebugLocalizedText>("DebugLocalizedText");
+            debug.canvases = new[] { canvas.transform };
+
+            // Panels that the scene keeps hidden until their menu opens them.
+            foreach (GameObject g in new[] { selecaoPersonagem.canvas, selecaoMapa.canvas, lojaRunas.canvas, skins.skinPanel,
+                lobby.panelMatchSelection, lobby.panelMapSelection, leaderboard.msgErro })
+                g.SetActive(false);
+        }
+
+        // A label of the menu: a Text child whose IdiomaText shows the key's text in the current language.
+        static Text Rotulo(GameObject pai, string chave) {
+            var texto = Ui("Texto", pai.transform, typeof(IdiomaText)).GetComponent<Text>();
+            texto.GetComponent<IdiomaText>().KEY = chave;
+            return texto;
         }
 
         static Transform[] Pontos(string nome, int n) {

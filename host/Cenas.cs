@@ -14,6 +14,8 @@ namespace Host {
 
         static InputActionAsset acoes;
 
+        static Cenas() { EngineHost.WorldReset += () => acoes = null; }
+
         // The game's input actions asset: the "Menu" map of the UI and the "Player" map of a match.
         public static InputActionAsset Acoes() {
             if (acoes != null) return acoes;
@@ -22,6 +24,9 @@ namespace Host {
             acoes.AddControlScheme("Gamepad", "Gamepad");
             InputActionMap menu = acoes.AddActionMap("Menu");
             foreach (string a in new[] { "Navigate", "Submit", "Cancel", "Click", "NextTab", "PreviousTab" }) menu.AddAction(a);
+            InputActionMap jogador = acoes.AddActionMap("Player");
+            foreach (string a in new[] { "Movement", "Look", "Dash", "SwitchFirstWeapon", "SwitchSecondWeapon", "SwitchThirdWeapon",
+                "SwitchWeapon", "SwitchNextWeapon", "Attack", "Ultimate", "Buy", "Pause" }) jogador.AddAction(a);
             return acoes;
         }
 
