@@ -90,22 +90,7 @@ namespace Host {
             var leaderboard = Add<Leaderboard>("Ranking", canvas.transform);
             leaderboard.registroTemplate = Prefab<LeaderboardRegistro>("LeaderboardRegistro");
 
-            var lobby = Add<Lobby>("Lobby");
-            lobby.network = Add<NetworkManager>("NetworkManager");
-            lobby.network.lobby = lobby;
-            lobby.selecaoPersonagem = selecaoPersonagem;
-            lobby.selecaoMapa = selecaoMapa;
-            lobby.inventario = inventario;
-            lobby.menuPrincipal = menu;
-            lobby.eventSystem = es;
-            lobby.maps = selecaoMapa.mapas;
-            lobby.characters = Objetos("PersonagemLobby", Personagens.Length);
-            lobby.entriesPanel = Ui("Lobby", canvas.transform);
-            lobby.entries = new LobbyEntry[lobby.maxPlayers];
-            for (int i = 0; i < lobby.entries.Length; i++) {
-                lobby.entries[i] = Preencher(Add<LobbyEntry>("LobbyEntry" + i, lobby.entriesPanel.transform));
-                Ui("Convidar", lobby.entries[i].transform, typeof(Button));
-            }
+            Lobby lobby = Lobby(menu, selecaoPersonagem, selecaoMapa, inventario, canvas.transform);
             menu.lobby = lobby;
 
             Opcoes opcoes = Object.FindObjectOfType<Opcoes>();
