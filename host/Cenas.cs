@@ -32,7 +32,7 @@ namespace Host {
 
         // The persistent managers every scene holds (each keeps the first copy and destroys later ones).
         static void Gerenciadores() {
-            MenuOpcoes(Preencher(Add<Opcoes>("Opcoes")));
+            MenuOpcoes(Add<Opcoes>("Opcoes"));
             Add<Idioma>("Idioma");
             Add<SaveManager>("SaveManager");
             Add<SoundManager>("SoundManager");
@@ -46,43 +46,74 @@ namespace Host {
         }
     
 
-        // The options menu: the pickers' entries and every widget wired to its Update handler.
+        // The options menu, in every scene: its widgets under the canvas, each wired to its Update handler; the back
+        // button beside it.
         static void MenuOpcoes(Opcoes o) {
-            Opcoes(o.dropdownIdioma, o.UpdateIdioma, Enum.GetNames(typeof(GameLanguage)));
-            Opcoes(o.dropdownResolucao, o.UpdateResolucao);
-            Opcoes(o.dropdownGraficos, o.UpdateGraficos, "0", "1", "2");
-            Opcoes(o.dropdownTexture, o.UpdateTextureQuality, "0", "1", "2");
-            Opcoes(o.dropdownVegetation, o.UpdateVegetationQuality, "0", "1", "2");
-            Opcoes(o.dropdownShadow, o.UpdateShadowQuality, "Off", "1", "2", "3");
-            Opcoes(o.dropdownAntiAliasing, o.UpdateAntiAliasing, "Off", "2x", "4x", "8x");
-            Opcoes(o.dropdownAntiAliasingMode, o.UpdateAntiAliasingMode, "FXAA", "SMAA", "TAA");
-            Faixa(o.volumeSlider, o.UpdateVolume, 0, 1);
-            Faixa(o.musicaSlider, o.UpdateMusica, -80, 0);
-            Faixa(o.sfxSlider, o.UpdateSFX, -80, 0);
-            Faixa(o.sliderCrosshairColorH, o.UpdateCrosshairColorH, 0, 1);
-            Faixa(o.sliderCrosshairColorS, o.UpdateCrosshairColorS, 0, 1);
-            Faixa(o.sliderCrosshairColorV, o.UpdateCrosshairColorV, 0, 1);
-            Faixa(o.sliderCrosshairSize, o.UpdateCrosshairSize, 0.5f, 2);
-            o.toggleFullscreen.onValueChanged.AddListener(o.UpdateFullscreen);
-            o.togglePostProcessing.onValueChanged.AddListener(o.UpdatePostProcessing);
-            o.toggleAO.onValueChanged.AddListener(o.UpdateAmbientOcclusion);
-            o.toggleBloom.onValueChanged.AddListener(o.UpdateBloom);
-            o.toggleMotionBlur.onValueChanged.AddListener(o.UpdateMotionBlur);
-            o.toggleScreenShake.onValueChanged.AddListener(o.UpdateScreenShake);
-            o.toggleConfineCursor.onValueChanged.AddListener(o.UpdateConfineCursor);
-            o.toggleAutoAim.onValueChanged.AddListener(o.UpdateAutoAim);
+            o.canvas = Ui("MenuOpcoes", o.transform, typeof(UIBeautify)).GetComponent<UIBeautify>();
+            o.buttonBack = Ui("OpcoesVoltar", o.transform, typeof(UIBeautify)).GetComponent<UIBeautify>();
+            Rotulo(o.buttonBack.gameObject, "MENU_VOLTAR");
+            o.backLock = Ui("VoltarBloqueado", o.transform);
+            o.colorLabelHidden = new Color(0.5f, 0.5f, 0.5f, 1f);
+            Transform c = o.canvas.transform;
+            o.volumeSlider = Faixa(c, "Volume", o.UpdateVolume, 0, 1, true);
+            o.musicaSlider = Faixa(c, "Musica", o.UpdateMusica, -80, 0, true);
+            o.sfxSlider = Faixa(c, "SFX", o.UpdateSFX, -80, 0, true);
+            o.dropdownIdioma = Opcoes(c, "Idioma", o.UpdateIdioma, Enum.GetNames(typeof(GameLanguage)));
+            o.dropdownResolucao = Opcoes(c, "Resolucao", o.UpdateResolucao);
+            o.toggleFullscreen = Chave(c, "TelaCheia", o.UpdateFullscreen);
+            o.dropdownGraficos = Opcoes(c, "Graficos", o.UpdateGraficos, "0", "1", "2");
+            o.dropdownTexture = Opcoes(c, "Texturas", o.UpdateTextureQuality, "0", "1", "2");
+            o.dropdownAntiAliasing = Opcoes(c, "AntiAliasing", o.UpdateAntiAliasing, "Off", "2x", "4x", "8x");
+            o.dropdownAntiAliasingMode = Opcoes(c, "AntiAliasingModo", o.UpdateAntiAliasingMode, "FXAA", "SMAA", "TAA");
+            o.dropdownShadow = Opcoes(c, "Sombras", o.UpdateShadowQuality, "Off", "1", "2", "3");
+            o.togglePostProcessing = Chave(c, "PosProcessamento", o.UpdatePostProcessing);
+            o.toggleAO = Chave(c, "AO", o.UpdateAmbientOcclusion);
+            o.labelAO = Add<Text>("RotuloAO", c);
+            o.toggleBloom = Chave(c, "Bloom", o.UpdateBloom);
+            o.labelBloom = Add<Text>("RotuloBloom", c);
+            o.toggleMotionBlur = Chave(c, "MotionBlur", o.UpdateMotionBlur);
+            o.labelMotionBlur = Add<Text>("RotuloMotionBlur", c);
+            o.dropdownVegetation = Opcoes(c, "Vegetacao", o.UpdateVegetationQuality, "0", "1", "2");
+            o.toggleScreenShake = Chave(c, "Tremor", o.UpdateScreenShake);
+            o.toggleConfineCursor = Chave(c, "ConfinarCursor", o.UpdateConfineCursor);
+            o.sliderCrosshairColorH = Faixa(c, "MiraH", o.UpdateCrosshairColorH, 0, 1, false);
+            o.sliderCrosshairColorS = Faixa(c, "MiraS", o.UpdateCrosshairColorS, 0, 1, false);
+            o.gradientCrosshairColorS = Add<UIGradient>("GradienteMiraS", c);
+            o.sliderCrosshairColorV = Faixa(c, "MiraV", o.UpdateCrosshairColorV, 0, 1, false);
+            o.gradientCrosshairColorV = Add<UIGradient>("GradienteMiraV", c);
+            o.crosshairPreview = Add<Crosshair>("MiraPreview", c);
+            o.sliderCrosshairSize = Faixa(c, "MiraTamanho", o.UpdateCrosshairSize, 0.5f, 2, false);
+            o.toggleAutoAim = Chave(c, "MiraAuto", o.UpdateAutoAim);
+            Preencher(o);
             o.canvas.gameObject.SetActive(false);
+            o.buttonBack.gameObject.SetActive(false);
         }
 
-        static void Opcoes(UIHorizontalDropdown d, UnityAction<int> acao, params string[] opcoes) {
+        // A picker with its value label and arrows (IdiomaProximo, IdiomaAnterior...).
+        static UIHorizontalDropdown Opcoes(Transform pai, string nome, UnityAction<int> acao, params string[] opcoes) {
+            var d = Add<UIHorizontalDropdown>(nome, pai);
+            d.label = Add<Text>("Valor", d.transform);
+            d.buttonNext = Add<ButtonBeautify>(nome + "Proximo", d.transform);
+            d.buttonPrevious = Add<ButtonBeautify>(nome + "Anterior", d.transform);
             d.options.AddRange(opcoes.Select(t => new Dropdown.OptionData(t)));
             d.OnValueChanged.AddListener(acao);
+            return d;
         }
 
-        static void Faixa(Slider s, UnityAction<float> acao, float min, float max) {
+        static Slider Faixa(Transform pai, string nome, UnityAction<float> acao, float min, float max, bool porcentagem) {
+            var s = Add<Slider>(nome, pai);
             s.minValue = min;
             s.maxValue = max;
             s.onValueChanged.AddListener(acao);
+            if (porcentagem) s.gameObject.AddComponent<UISliderPercentage>().textPercentage = Add<Text>("Porcentagem", s.transform);
+            return s;
+        }
+
+        static Toggle Chave(Transform pai, string nome, UnityAction<bool> acao) {
+            var t = Add<Toggle>(nome, pai);
+            t.gameObject.AddComponent<ToggleEffect>();
+            t.onValueChanged.AddListener(acao);
+            return t;
         }
     }
 }

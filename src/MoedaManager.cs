@@ -141,6 +141,7 @@ public class MoedaManager : MonoBehaviour
             // Restarting t lets the counter begin its interpolation again from whatever value is
             // currently shown.
             t = 0;
+            if (!refreshing) int.TryParse(txtSaldoJogador.text, out coinsAux);
 
             refreshing = true;
         }

@@ -68,7 +68,7 @@ namespace UnityEngine {
             if (t.IsArray) t = t.GetElementType();
             else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) t = t.GetGenericArguments()[0];
             return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
-                || (t.IsSerializable && t.Assembly != typeof(object).Assembly);
+                || (t.IsSerializable && t.Assembly != typeof(object).Assembly) || (t.IsValueType && t.Assembly == stubs);
         }
 
         static object Valor(object v, Dictionary<Object, Object> mapa, int nivel) {
