@@ -158,8 +158,16 @@ namespace Host {
             abasPersonagem.allowSwitchOff = true;
             inventario.toggleInventario.group = skins.toggleSkins.group = abasPersonagem;
 
+            // The leaderboard: its rows under a panel, the local user's rank, the loading and error messages, the rows' colours.
             var leaderboard = Add<Leaderboard>("Ranking", canvas.transform);
             leaderboard.registroTemplate = Prefab<LeaderboardRegistro>("LeaderboardRegistro");
+            leaderboard.registrosPanel = Ui("Registros", leaderboard.transform).transform;
+            leaderboard.posicaoJogadorText = Add<Text>("RankingPosicao", leaderboard.transform);
+            Rotulo(leaderboard.msgCarregando = Ui("RankingCarregando", leaderboard.transform), "MENU_RANKING_CARREGANDO");
+            Rotulo(leaderboard.msgErro = Ui("RankingErro", leaderboard.transform), "MENU_RANKING_ERRO");
+            leaderboard.entryColor = Color.white;
+            leaderboard.entryColorAlt = new Color(0.85f, 0.85f, 0.85f);
+            leaderboard.entryColorLocal = new Color(1, 0.8f, 0.2f);
 
             Lobby lobby = Lobby(menu, selecaoPersonagem, selecaoMapa, inventario, canvas.transform);
             menu.lobby = lobby;
@@ -187,6 +195,8 @@ namespace Host {
                 Rotulo(t.gameObject, chaves[i]);
                 nav.tabs[i] = t;
             }
+            // The leaderboard opens and closes with its tab.
+            nav.tabs[2].onValueChanged.AddListener(leaderboard.gameObject.SetActive);
             lobby.navigationTab = nav;
             lobby.loreTab = nav.tabs[0];
             lobby.lobbyTab = nav.tabs[1];
@@ -250,7 +260,7 @@ namespace Host {
 
             // Panels that the scene keeps hidden until their menu opens them.
             foreach (GameObject g in new[] { selecaoPersonagem.canvas, selecaoMapa.canvas, lojaRunas.canvas, skins.skinPanel, skins.buttonBuy.gameObject,
-                inventario.runesPanel, inventario.selecaoPanel.gameObject, lobby.panelMatchSelection, lobby.panelMapSelection, leaderboard.msgErro })
+                inventario.runesPanel, inventario.selecaoPanel.gameObject, lobby.panelMatchSelection, lobby.panelMapSelection, leaderboard.msgErro, leaderboard.gameObject })
                 g.SetActive(false);
         }
 

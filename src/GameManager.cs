@@ -553,7 +553,7 @@ public class GameManager : MonoBehaviourPunCallbacks, IOnEventCallback
 
         // Each extra player adds 0.5 to the coop factor: 1 player gives 1.0, 2 give 1.5, 3 give
         // 2.0. RemovePlayer subtracts the same step.
-        fatorCoop += 0.5f;
+        if (!player.IsLocal) fatorCoop += 0.5f;
         coop = true;
 
         jogadores[indexJogador] = vidaJogador.gameObject;

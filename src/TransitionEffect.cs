@@ -32,7 +32,7 @@ public class TransitionEffect : MonoBehaviour
         // starts hiding, before the fade ends.
         canvasGroup.blocksRaycasts = activate;
 
-        canvasGroup.DOFade(value, transitionDuration).OnComplete(() =>
+        canvasGroup.DOFade(value, transitionDuration).SetUpdate(true).OnComplete(() =>
         {
             if (callback != null)
             {

@@ -211,6 +211,7 @@ namespace Photon.Pun {
             if (sala == null) { Debug.LogError("Failed to Instantiate prefab " + prefabName + ": client should be in a room"); return null; }
             GameObject prefab = Resources.Load<GameObject>(prefabName);
             if (prefab == null) { Debug.LogError("Failed to Instantiate prefab " + prefabName + ": it is not a registered prefab"); return null; }
+            if (prefab.GetComponent<PhotonView>() == null) { Debug.LogError("PhotonNetwork.Instantiate() can only instantiate objects with a PhotonView component. This prefab does not have one: " + prefabName); return null; }
             bool ativo = prefab.activeSelf;
             prefab.SetActive(false);
             GameObject go = UnityEngine.Object.Instantiate(prefab, position, rotation);

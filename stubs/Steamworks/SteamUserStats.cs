@@ -1,6 +1,7 @@
 // Stand-in for Steamworks.NET's SteamUserStats: leaderboards (sorted descending, ranks from 1) and achievements kept in memory.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Steamworks {
     public struct SteamLeaderboard_t { public ulong m_SteamLeaderboard; }
@@ -122,7 +123,8 @@ namespace Steamworks {
 
         public static bool StoreStats() {
             if (!SteamStandIn.statsCarregados) return false;
-            SteamStandIn.conquistasGravadas.UnionWith(SteamStandIn.conquistas);
+            foreach (string c in SteamStandIn.conquistas)
+                if (SteamStandIn.conquistasGravadas.Add(c)) Debug.Log("[Steamworks] Achievement stored: " + c);
             return true;
         }
     }

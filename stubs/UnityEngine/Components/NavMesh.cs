@@ -25,9 +25,12 @@ namespace UnityEngine.AI {
             velocity = Vector3.zero;
             float dt = Time.deltaTime;
             if (!temDestino || dt <= 0f) return;
+            // On the navmesh's surface: the agent walks the ground, whatever height its destination has.
             Vector3 falta = destination - transform.position;
+            falta.y = 0;
             float resta = falta.magnitude - stoppingDistance;
-            if (resta <= 0f) return;
+            // Arrived (within float error of the stopping distance): stopped, as Unity's agent is.
+            if (resta <= 1e-4f) return;
             Vector3 passo = falta.normalized * Math.Min(speed * dt, resta);
             transform.position += passo;
             velocity = passo / dt;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics (Rigidbody, Collider, BoxCollider, SphereCollider, Collision, RaycastHit, Physics, LayerMask): world-aligned boxes, no gravity, no response.
+// Stand-in for Unity's physics (Rigidbody, Collider, BoxCollider, SphereCollider, Collision, RaycastHit, Physics, LayerMask): world-aligned boxes, gravity, no response but landing on the ground.
 using System;
 using System.Collections.Generic;
 
@@ -83,6 +83,7 @@ namespace UnityEngine {
     }
 
     public static class Physics {
+        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         // Pairs of colliders touching at the last fixed step; the value tells whether it is a trigger contact.
         static Dictionary<(Collider, Collider), bool> pares = new Dictionary<(Collider, Collider), bool>();
 
@@ -131,6 +132,26 @@ namespace UnityEngine {
             return l.ToArray();
         }
 
+        // A falling body whose solid collider has just crossed the top of a solid collider without a body (the ground)
+        // lands on it: the only response there is, so thrown things land and the flyer comes down.
+        static void Pousar(Rigidbody rb) {
+            if (rb.velocity.y > 0) return;
+            foreach (Collider c in rb.GetComponentsInChildren<Collider>()) {
+                if (c.isTrigger || !c.Ativo || c.attachedRigidbody != rb) continue;
+                c.Limites(out Vector3 min, out Vector3 max);
+                float antes = min.y - rb.velocity.y * Time.fixedDeltaTime;
+                foreach (Collider chao in Ativos(~0)) {
+                    if (chao.isTrigger || chao.attachedRigidbody != null) continue;
+                    chao.Limites(out Vector3 cmin, out Vector3 cmax);
+                    if (min.x > cmax.x || cmin.x > max.x || min.z > cmax.z || cmin.z > max.z || min.y >= cmax.y || antes < cmax.y - 1e-4f) continue;
+                    rb.transform.position += new Vector3(0, cmax.y - min.y, 0);
+                    // A real fall ends there (no bounce, no slide); a body resting on it keeps its sideways speed.
+                    rb.velocity = rb.velocity.y < -1 ? Vector3.zero : new Vector3(rb.velocity.x, 0, rb.velocity.z);
+                    return;
+                }
+            }
+        }
+
         // Ray against a box (slab test); a ray starting inside the box does not hit it, as in Unity.
         static bool Corta(Vector3 o, Vector3 d, Vector3 min, Vector3 max, out float entra, out Vector3 normal) {
             entra = float.NegativeInfinity;
@@ -152,10 +173,14 @@ namespace UnityEngine {
             return entra >= 0 && entra <= sai;
         }
 
-        // Each fixed step: bodies move by their velocity, then contacts that start, stay or end are sent.
+        // Each fixed step: bodies fall and move by their velocity, then contacts that start, stay or end are sent.
         static void Passo() {
-            foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>())
-                if (!rb.isKinematic && rb.velocity != Vector3.zero) rb.transform.position += rb.velocity * Time.fixedDeltaTime;
+            foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>()) {
+                if (rb.isKinematic) continue;
+                if (rb.useGravity) rb.velocity += gravity * Time.fixedDeltaTime;
+                if (rb.velocity != Vector3.zero) rb.transform.position += rb.velocity * Time.fixedDeltaTime;
+                if (rb.useGravity) Pousar(rb);
+            }
 
             List<Collider> cs = Ativos(~0);
             int n = cs.Count;

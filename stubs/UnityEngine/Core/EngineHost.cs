@@ -177,6 +177,8 @@ namespace UnityEngine {
             Debug.Log("Scene loaded: " + nome);
             Time.timeSinceLevelLoad = 0;
             Construir(cena.construtor);
+            // As in Unity, what Awake destroyed while the scene loaded (copies of persistent managers) is gone before any Start.
+            ProcessarDestruicoes();
         }
 
         // Runs a builder with Awake deferred (as a scene's serialized fields are set before Awake), then wakes its objects in order.
