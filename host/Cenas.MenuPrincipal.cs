@@ -1,4 +1,5 @@
 // The MenuPrincipal scene: the persistent managers, the menu with its camera views, and its panels.
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Rendering.PostProcessing;
@@ -168,6 +169,14 @@ namespace Host {
             leaderboard.entryColor = Color.white;
             leaderboard.entryColorAlt = new Color(0.85f, 0.85f, 0.85f);
             leaderboard.entryColorLocal = new Color(1, 0.8f, 0.2f);
+
+            // The saved highscore: round, points, the character's avatar and the map.
+            var recorde = Add<HighScoreInfo>("Recorde", canvas.transform);
+            recorde.avatars = Objetos("RecordeAvatar", Personagens.Length, recorde.transform);
+            recorde.maps = Objetos("RecordeMapa", Mapas.Length, recorde.transform);
+            foreach (GameObject g in recorde.avatars.Concat(recorde.maps)) g.SetActive(false);
+            recorde.roundText = Add<Text>("RecordeRound", recorde.transform);
+            recorde.pontosText = Add<Text>("RecordePontos", recorde.transform);
 
             Lobby lobby = Lobby(menu, selecaoPersonagem, selecaoMapa, inventario, canvas.transform);
             menu.lobby = lobby;

@@ -433,6 +433,9 @@ public class PartidaTests : TestePartida {
         Assert.Equal(90, SaveManager.Instance.GetMoedas());
         Assert.Equal((1, 6000), (SaveManager.Instance.GetHighScore().Round, SaveManager.Instance.GetHighScore().Pontuacao));
         Assert.Equal(3, SaveManager.Instance.GetInventario().Single().Runa.ID);
+        EngineHost.LoadScene("MenuPrincipal");
+        EngineHost.RunFrame();
+        Assert.Equal(("Round 1", "6000 pts"), (Texto("RecordeRound"), Texto("RecordePontos")));
     }
 
     // The coin bonus is 1 % of the points, rounded, from 5000 points up, and nothing below.
