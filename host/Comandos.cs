@@ -8,6 +8,7 @@ using Photon.Pun;
 using Photon.Realtime;
 using Steamworks;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -37,12 +38,17 @@ namespace Host {
         }
 
         public static bool Clicar(string nome) {
-            Button b = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(x => x.name == nome && x.enabled);
+            // NOME#N: the N-th of the objects of that name (SkinSlot(Clone)#2).
+            int n = nome.Contains('#') ? int.Parse(nome.Substring(nome.IndexOf('#') + 1)) - 1 : 0;
+            if (nome.Contains('#')) nome = nome.Substring(0, nome.IndexOf('#'));
+            Button b = UnityEngine.Object.FindObjectsOfType<Button>().Where(x => x.name == nome && x.enabled).Skip(n).FirstOrDefault();
             // A toggle of that name is switched, as a click on it does.
-            Toggle t = b == null ? UnityEngine.Object.FindObjectsOfType<Toggle>().FirstOrDefault(x => x.name == nome && x.enabled) : null;
-            if (t != null) { t.isOn = !t.isOn; return true; }
-            if (b == null) { Console.WriteLine("No active button named " + nome); return false; }
-            b.onClick.Invoke();
+            Toggle t = b == null ? UnityEngine.Object.FindObjectsOfType<Toggle>().Where(x => x.name == nome && x.enabled).Skip(n).FirstOrDefault() : null;
+            if (t == null && b == null) { Console.WriteLine("No active button named " + nome); return false; }
+            // As the pointer does, the click selects what it presses.
+            Selectable s = (Selectable)b ?? t;
+            if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(s.gameObject);
+            if (t != null) t.isOn = !t.isOn; else b.onClick.Invoke();
             return true;
         }
 
