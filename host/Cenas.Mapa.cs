@@ -116,6 +116,8 @@ namespace Host {
             gm.menuPause = MenuPausa(loadLevel.transform);
             gm.resultado = ResultadoUI(loadLevel.transform);
             MapaOnline(loadLevel, hud);
+            MapaExtras(gm, hud, es, rig.gameObject, inimigos);
+            gm.selecaoPersonagem = SelecaoCoop(loadLevel.transform, hud);
         }
 
         // A player's stats panel, tagged by the player's number: life, mana (the ultimate slider), avatar, name, speed, runes.
@@ -145,7 +147,11 @@ namespace Host {
             for (int i = 1; i <= 3; i++) Preencher(Add<SlotArma>("SlotArma0" + i, armas)).iconeArma.gameObject.SetActive(false);
             Ui("Slider", Ui("ForcaUI", armas.Find("SlotArma03")).transform, typeof(Slider));
             Ui("Texto", Ui("Municao", inv.transform, typeof(Municao)).transform, typeof(Text)).GetComponent<Text>().fontSize = 30;
-            Preencher(Add<DetalhesArma>("DetalhesArma", inv.transform));
+            // Damage, rate and ammo sit in the part of the details that the co-op layout hides.
+            var detalhes = Add<DetalhesArma>("DetalhesArma", inv.transform);
+            detalhes.infoDetalhada = Ui("InfoDetalhada", detalhes.transform);
+            foreach (string t in new[] { "textoDano", "textoCadencia", "textoMunicao" }) Definir(detalhes, t, Add<Text>(t, detalhes.infoDetalhada.transform));
+            Preencher(detalhes);
             return inv;
         }
 

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using ExitGames.Client.Photon;
 using Photon.Pun;
 using Photon.Realtime;
@@ -55,11 +56,15 @@ namespace Host {
         static float Num(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
         // Performs an input action of the local player (or of the menu's map): a press and release, or with a value held
-        // until the value 0 0 releases it; from the device of the layout named last (acao Look 0 1 Gamepad), connected on first use.
+        // until the value 0 0 releases it; from the device of the layout named last (acao Look 0 1 Gamepad), or the N-th of
+        // that layout (Gamepad#2), connected on first use: the action of the player paired to it, or PlayerControllerManager's Join.
         public static bool Acao(string nome, Vector2? valor = null, string dispositivo = null) {
-            InputDevice d = dispositivo == null ? null : InputSystem.devices.FirstOrDefault(x => x.layout == dispositivo) ?? InputSystem.AddDevice(dispositivo);
-            InputAction a = PlayerInput.all.Count > 0 ? PlayerInput.all[0].actions.FindAction(nome) : null;
+            InputDevice d = dispositivo == null ? null : Dispositivo(dispositivo.Split('#')[0], dispositivo.Contains('#') ? int.Parse(dispositivo.Split('#')[1]) : 1);
+            PlayerInput p = (d != null ? PlayerInput.FindFirstPairedToDevice(d) : null) ?? PlayerInput.all.FirstOrDefault();
+            InputAction a = p != null ? p.actions.FindAction(nome) : null;
             if (a == null || !a.enabled) a = Cenas.Acoes().FindActionMap("Menu").FindAction(nome);
+            if (a == null && PlayerControllerManager.Instance != null && typeof(PlayerControllerManager).GetField("joinAction", BindingFlags.Instance
+                | BindingFlags.NonPublic).GetValue(PlayerControllerManager.Instance) is InputActionProperty j && j.action.name == nome) a = j.action;
             if (a == null) { Console.WriteLine("No action named " + nome); return false; }
             if (valor == Vector2.zero) { a.Simulate(InputActionPhase.Canceled, Vector2.zero, d); return true; }
             a.Simulate(InputActionPhase.Started, valor, d);
@@ -68,12 +73,20 @@ namespace Host {
             return true;
         }
 
+        static InputDevice Dispositivo(string layout, int n) {
+            List<InputDevice> l = InputSystem.devices.Where(x => x.layout == layout).ToList();
+            while (l.Count < n) l.Add(InputSystem.AddDevice(layout));
+            return l[n - 1];
+        }
+
         public static string Tela() {
             string s = "[" + SceneManager.GetActiveScene().name + "]\n";
             foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
                 if (t.enabled && !string.IsNullOrEmpty(t.text)) s += t.name + ": " + t.text + "\n";
-            // In a match: where each player stands and how many enemies are about.
-            foreach (GameObject j in GameObject.FindGameObjectsWithTag("Player")) s += j.name + ": " + j.transform.position + "\n";
+            // In a match: where each player stands and with which control scheme, whether the cursor shows, how many enemies are about.
+            foreach (GameObject j in GameObject.FindGameObjectsWithTag("Player"))
+                s += j.name + ": " + j.transform.position + (j.GetComponent<PlayerInput>() is PlayerInput pi ? " " + pi.currentControlScheme : "") + "\n";
+            if (PlayerInput.all.Count > 0) s += "Cursor: " + (Cursor.visible ? "visible" : "hidden") + "\n";
             int inimigos = GameObject.FindGameObjectsWithTag("Inimigo").Count(i => i.GetComponent<VidaInimigo>() is VidaInimigo v && !v.estaMorto);
             if (inimigos > 0) s += "Inimigos: " + inimigos + "\n";
             return s;

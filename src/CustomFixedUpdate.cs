@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Fixed-step timer driven from a MonoBehaviour's Update: each Update adds the frame time and calls
+/// Fixed-step timer driven from a MonoBehaviour's Update: each Update adds the unscaled frame time (it runs while paused) and calls
 /// back once for every whole step elapsed, passing the step. The remainder carries over.
 /// </summary>
 public class CustomFixedUpdate
@@ -19,7 +19,7 @@ public class CustomFixedUpdate
 
     public void Update()
     {
-        acumulado += Time.deltaTime;
+        acumulado += Time.unscaledDeltaTime;
         while (acumulado >= timeStep)
         {
             acumulado -= timeStep;

@@ -19,8 +19,6 @@ public class RotacaoItem : MonoBehaviour {
         {
             return;
         }
-        // Sets an absolute angle of velocidade times the frame time each step rather than adding
-        // to the current rotation.
-        rigidbodyItem.MoveRotation (Quaternion.Euler (0, velocidade * Time.deltaTime, 0));
+        rigidbodyItem.MoveRotation (rigidbodyItem.rotation * Quaternion.Euler (0, velocidade * Time.deltaTime, 0));
     }
 }

@@ -85,7 +85,7 @@ public class SelecaoPersonagemCoop : MonoBehaviour, ICharacterSelection
 
         // Veil
         canvasBackground.SetActive(true);
-        canvasBackground.GetComponentInChildren<Image>().DOFade(0.95f, 0.2f);
+        canvasBackground.GetComponentInChildren<Image>().DOFade(0.95f, 0.2f).SetUpdate(true);
 
         // HUD off
         hud.SetActive(false);
@@ -104,7 +104,7 @@ public class SelecaoPersonagemCoop : MonoBehaviour, ICharacterSelection
 
         // Transition
         opening = true;
-        frame.DOAnchorPosX(0, 0.4f)
+        frame.DOAnchorPosX(0, 0.4f).SetUpdate(true)
             .OnComplete(() =>
             {
                 opening = false;

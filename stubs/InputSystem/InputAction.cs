@@ -1,6 +1,7 @@
 // Stand-in for the Input System's actions (UnityEngine.InputSystem InputAction, InputActionMap, InputActionAsset, InputActionProperty): named actions that raise started/performed/canceled when the host simulates input.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.InputSystem.Users;
 
 namespace UnityEngine.InputSystem {
@@ -10,7 +11,8 @@ namespace UnityEngine.InputSystem {
         public string name { get; }
         public InputActionMap actionMap { get; internal set; }
         public bool enabled { get; private set; }
-        public readonly List<InputControl> controls = new List<InputControl>();
+        // Its control on each device it may use.
+        public List<InputControl> controls => (actionMap?.asset?.devices ?? InputSystem.devices).Select(d => d[name]).ToList();
         public event Action<CallbackContext> started, performed, canceled;
 
         public InputAction(string name = null) { this.name = name; }
@@ -25,10 +27,10 @@ namespace UnityEngine.InputSystem {
         public void Simulate(InputActionPhase phase, object value = null, InputDevice device = null) {
             List<InputDevice> permitidos = actionMap?.asset?.devices;
             device ??= permitidos != null && permitidos.Count > 0 ? permitidos[0] : InputSystem.devices[0];
-            InputUser.NotarUso(device);
+            InputUser.NotarUso(device[name]);
             permitidos = actionMap?.asset?.devices;
             if (!enabled || permitidos != null && !permitidos.Contains(device)) return;
-            var ctx = new CallbackContext(this, phase, value, device);
+            var ctx = new CallbackContext(this, phase, value, device[name]);
             (phase == InputActionPhase.Started ? started : phase == InputActionPhase.Performed ? performed
                 : phase == InputActionPhase.Canceled ? canceled : null)?.Invoke(ctx);
         }
@@ -109,7 +111,7 @@ namespace UnityEngine.InputSystem {
             c.controlSchemes.AddRange(controlSchemes);
             foreach (InputActionMap m in actionMaps) {
                 InputActionMap n = c.AddActionMap(m.name);
-                foreach (InputAction a in m.actions) n.AddAction(a.name).controls.AddRange(a.controls);
+                foreach (InputAction a in m.actions) n.AddAction(a.name);
             }
             return c;
         }

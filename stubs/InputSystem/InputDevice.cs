@@ -6,11 +6,17 @@ using System.Linq;
 namespace UnityEngine.InputSystem {
     public class InputControl {
         public InputDevice device { get; protected set; }
+        public string name { get; protected set; }
+        internal InputControl(InputDevice device, string name) { this.device = device; this.name = name; }
+        protected InputControl() {}
     }
 
+    // A device's controls stand one for each action, named after it: device["Join"] is the control the join action reads.
     public class InputDevice : InputControl {
+        readonly Dictionary<string, InputControl> controles = new Dictionary<string, InputControl>();
         public string layout { get; }
-        public InputDevice(string layout) { this.layout = layout; device = this; }
+        public InputDevice(string layout) { this.layout = layout; device = this; name = layout; }
+        public InputControl this[string path] => controles.TryGetValue(path, out InputControl c) ? c : controles[path] = new InputControl(this, path);
         public override string ToString() { return layout; }
     }
 

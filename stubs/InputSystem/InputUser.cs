@@ -43,9 +43,9 @@ namespace UnityEngine.InputSystem.Users {
         internal static void Avisar(InputUser user) { onChange?.Invoke(user, InputUserChange.ControlsChanged, null); }
 
         // Input from a device no user has, while someone listens for it.
-        internal static void NotarUso(InputDevice device) {
-            if (listenForUnpairedDeviceActivity > 0 && !usuarios.Any(u => u.pairedDevices.Contains(device)))
-                onUnpairedDeviceUsed?.Invoke(device, default);
+        internal static void NotarUso(InputControl control) {
+            if (listenForUnpairedDeviceActivity > 0 && !usuarios.Any(u => u.pairedDevices.Contains(control.device)))
+                onUnpairedDeviceUsed?.Invoke(control, default);
         }
     }
 }
