@@ -67,6 +67,7 @@ namespace Host {
                 inv.particulasUpgrade.SetActive(false);
 
                 Ultimate ult = UltimateDe(personagem, p);
+                ult.maximo = 300;
                 ult.vfxUltimateReady = Parte("UltimatePronto", p, Vector3.zero);
                 ult.profileGO = Parte("UltimatePerfil", p, Vector3.zero);
                 ult.vfxUltimateReady.SetActive(false);

@@ -129,16 +129,16 @@ public class ExtrasTests : TestePartida {
     public void UltimateIncompletoRecusaA30aMorteMultiplicaEBarraCheiaNaoSobe() {
         CarregarMapa(0);
         var ultimate = jogador.GetComponent<Ultimate>();
-        for (int i = 0; i < 29; i++) ultimate.InimigoMorto(20);
+        for (int i = 0; i < 29; i++) ultimate.InimigoMorto(5);
         Acao("Ultimate");
         Assert.True(GameObject.FindGameObjectWithTag("1_PlayerStats").transform.Find("UltimateSlider/Mensagem").gameObject.activeSelf);
-        Assert.Equal(29 * 20, ultimate.progresso);
-        ultimate.InimigoMorto(20);
-        Assert.Equal(29 * 20 + 40, ultimate.progresso);
+        Assert.Equal(29 * 5, ultimate.progresso);
+        ultimate.InimigoMorto(5);
+        Assert.Equal(29 * 5 + 10, ultimate.progresso);
         ultimate.AddPontos(1000);
-        ultimate.InimigoMorto(20);
+        ultimate.InimigoMorto(5);
         EngineHost.RunFrame();
-        Assert.Equal("1000 / 1000", GameObject.Find("ManaInfo").GetComponent<Text>().text);
+        Assert.Equal("300 / 300", GameObject.Find("ManaInfo").GetComponent<Text>().text);
     }
 
     // ---------------------------------------------------------------- achievements
