@@ -22,8 +22,8 @@ public class Loot : MonoBehaviour {
     private Vector3 offsetIma = new Vector3 (0, 1f, 0);
     private bool piscando;
     /// <summary>
-    /// Blinking starts this many seconds before expiry and the coroutine consumes this value, which
-    /// is not reset on reuse.
+    /// Blinking starts this many seconds before expiry and the coroutine consumes this value, so
+    /// OnEnable restores it on reuse.
     /// </summary>
     private float tempoPiscando = 5f;
     private bool enableInicial = true;
@@ -147,6 +147,7 @@ public class Loot : MonoBehaviour {
             jaPegou = false;
             imaAtivado = false;
             piscando = false;
+            tempoPiscando = 5f;
             meshRenderer.enabled = true;
             // Adds the stored position and multiplies the stored rotation onto the current pose
             // rather than replacing it.

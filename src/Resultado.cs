@@ -206,7 +206,7 @@ public class Resultado : MonoBehaviour
         }
 
         // Runes appear 0.2 s apart. valoresAtualizados is set only once all of them are shown, so
-        // a skip during this loop still reaches SetValores.
+        // a skip during this loop still reaches SetValores, which lists the ones not yet shown.
         for (int i = 0; i < runasColetadas.Count; i++)
         {
             Instantiate(runaResultado, Vector3.zero, Quaternion.identity, panelRunas.transform).GetComponent<Image>().sprite = runasColetadas[i].GetSprite();
@@ -228,7 +228,7 @@ public class Resultado : MonoBehaviour
 
     private void ListarRunas()
     {
-        for (int i = 0; i < runasColetadas.Count; i++)
+        for (int i = panelRunas.transform.childCount; i < runasColetadas.Count; i++)
         {
             Instantiate(runaResultado, Vector3.zero, Quaternion.identity, panelRunas.transform).GetComponent<Image>().sprite = runasColetadas[i].GetSprite();
         }

@@ -377,6 +377,20 @@ public class PartidaTests : TestePartida {
         Assert.False(longe.gameObject.activeSelf);
     }
 
+    // Loot reused from its pool blinks from the same time before it goes as it did the first time.
+    [Fact]
+    public void LootReusadoDoPoolPiscaDesdeOMesmoTempo() {
+        CarregarMapa(0);
+        Vector3 longe = jogador.transform.position + new Vector3(20, 0, 0);
+        LootManager.Instance.DropItem("Dinheiro", longe, Quaternion.identity);
+        Loot primeiro = Object.FindObjectsOfType<Dinheiro>().Single();
+        EngineHost.RunSeconds(10.1f);
+        LootManager.Instance.DropItem("Dinheiro", longe, Quaternion.identity);
+        Assert.Same(primeiro, Object.FindObjectsOfType<Dinheiro>().Single());
+        EngineHost.RunSeconds(5.3f);
+        Assert.False(primeiro.meshRenderer.enabled);
+    }
+
     // The first match opens on the tutorial guide, with time stopped, and later ones don't; the pause stops time and Cancel
     // resumes it; the controls guide opens and closes; leaving for the main menu saves and loads the menu.
     [Fact]
@@ -436,6 +450,21 @@ public class PartidaTests : TestePartida {
         EngineHost.LoadScene("MenuPrincipal");
         EngineHost.RunFrame();
         Assert.Equal(("Round 1", "6000 pts"), (Texto("RecordeRound"), Texto("RecordePontos")));
+    }
+
+    // A click while the runes appear one by one skips to the end: the rest of them are listed, each rune once.
+    [Fact]
+    public void PularDuranteARevelacaoListaCadaRunaUmaVez() {
+        CarregarMapa(0);
+        RunaManager.Instance.ColetarRuna(3);
+        RunaManager.Instance.ColetarRuna(0);
+        jogador.GetComponent<VidaJogador>().LevarDano(200);
+        EngineHost.RunSeconds(2.1f);
+        Transform runas = GameObject.Find("ResultadoRunas").transform;
+        Assert.Equal(1, runas.childCount);
+        Acao("Click");
+        EngineHost.RunSeconds(1);
+        Assert.Equal(2, runas.childCount);
     }
 
     // The coin bonus is 1 % of the points, rounded, from 5000 points up, and nothing below.
