@@ -47,16 +47,8 @@ namespace Host {
                 alcance.center = new Vector3(0, 1, 0);
                 alcance.radius = 1;
 
-                var vida = C<VidaInimigo>(e);
+                var vida = Vida(e);
                 vida.nome = nome;
-                vida.shakeTransform = Parte("Corpo", e, Vector3.zero, typeof(SkinnedMeshRenderer)).transform;
-                vida.skinnedMeshRender = vida.shakeTransform.GetComponent<SkinnedMeshRenderer>();
-                vida.meshRenders = new MeshRenderer[0];
-                vida.meshesDanificadas = new MeshRenderer[0];
-                vida.triggersVida = new int[0];
-                vida.materialDano = new Material { name = "Dano" };
-                vida.particulasHit = Efeito("PenasHit");
-                vida.particulasMorto = Efeito("PenasMorte");
                 vida.altura = 1;
 
                 var loot = e.GetComponent<LootDrop>();
@@ -123,24 +115,30 @@ namespace Host {
             });
         }
 
+        // An enemy's life: its body that shakes and flashes when hit, and the feathers of a hit and of its death.
+        static VidaInimigo Vida(GameObject e) {
+            var vida = C<VidaInimigo>(e);
+            vida.shakeTransform = Parte("Corpo", e, Vector3.zero, typeof(SkinnedMeshRenderer)).transform;
+            vida.skinnedMeshRender = vida.shakeTransform.GetComponent<SkinnedMeshRenderer>();
+            vida.meshRenders = new MeshRenderer[0];
+            vida.meshesDanificadas = new MeshRenderer[0];
+            vida.triggersVida = new int[0];
+            vida.materialDano = new Material { name = "Dano" };
+            vida.particulasHit = Efeito("PenasHit");
+            vida.particulasMorto = Efeito("PenasMorte");
+            return vida;
+        }
+
         // The nest a beetle leaves: it loses life over time and hatches young (not counted in the round) while it lasts.
         static GameObject PrefabNinho() {
             return Asset("Ninho", () => {
                 GameObject n = Obj("Ninho", null, typeof(Animator), typeof(PhotonView), typeof(BoxCollider), typeof(LootDrop));
                 n.tag = "Inimigo";
                 n.layer = Atiravel;
-                var vida = C<VidaInimigo>(n);
+                var vida = Vida(n);
                 vida.comunicarInimigoMorto = false;
                 vida.usaHUD = false;
                 vida.vidaMaximaMult = 2;
-                vida.shakeTransform = Parte("Corpo", n, Vector3.zero, typeof(SkinnedMeshRenderer)).transform;
-                vida.skinnedMeshRender = vida.shakeTransform.GetComponent<SkinnedMeshRenderer>();
-                vida.meshRenders = new MeshRenderer[0];
-                vida.meshesDanificadas = new MeshRenderer[0];
-                vida.triggersVida = new int[0];
-                vida.materialDano = new Material { name = "Dano" };
-                vida.particulasHit = Efeito("PenasHit");
-                vida.particulasMorto = Efeito("PenasMorte");
                 n.GetComponent<LootDrop>().nomeItens = new[] { "" };
                 n.GetComponent<LootDrop>().probabilidades = new[] { 1f };
                 n.GetComponent<Animator>().AddEvent("Die", "Destruir", 0.5f);
