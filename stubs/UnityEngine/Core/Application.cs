@@ -16,11 +16,9 @@ namespace UnityEngine {
         }
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static bool isQuitting { get; private set; }
 
         public static void Quit() {
             Debug.Log("Application.Quit");
-            isQuitting = true;
             EngineHost.RequestQuit();
         }
         public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }

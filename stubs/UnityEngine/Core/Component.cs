@@ -44,8 +44,6 @@ namespace UnityEngine {
         internal readonly List<Coroutine> rotinas = new List<Coroutine>();
         internal readonly List<Invocacao> invocacoes = new List<Invocacao>();
 
-        public static void print(object message) { Debug.Log(message); }
-
         public Coroutine StartCoroutine(IEnumerator routine) {
             if (!gameObject.activeInHierarchy) {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");

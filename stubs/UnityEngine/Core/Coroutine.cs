@@ -6,7 +6,6 @@ using System.Collections.Generic;
 namespace UnityEngine {
     public class YieldInstruction { }
     public class WaitForEndOfFrame : YieldInstruction { }
-    public class WaitForFixedUpdate : YieldInstruction { }
     public class WaitForSeconds : YieldInstruction {
         internal readonly float segundos;
         public WaitForSeconds(float seconds) { segundos = seconds; }
@@ -52,12 +51,11 @@ namespace UnityEngine {
 
         internal void Parar() { terminada = true; dono.rotinas.Remove(this); }
 
-        // Fase 0: frame update; 1: end of frame; 2: after a fixed step.
+        // Fase 0: frame update; 1: end of frame.
         internal bool Pronta(int fase) {
             if (terminada) return false;
             switch (espera) {
                 case WaitForEndOfFrame _: return fase == 1;
-                case WaitForFixedUpdate _: return fase == 2;
                 case WaitForSeconds _: return fase == 0 && Time.time >= ate;
                 case Coroutine c: return fase == 0 && c.terminada;
                 case AsyncOperation op: return fase == 0 && op.isDone;

@@ -63,7 +63,6 @@ namespace UnityEngine {
                 Time.emPassoFixo = true;
                 Enviar("FixedUpdate");
                 FixedStep?.Invoke();
-                Rotinas(2);
                 Time.emPassoFixo = false;
             }
             Enviar("Update");
@@ -175,7 +174,6 @@ namespace UnityEngine {
             foreach (GameObject raiz in GameObject.Raizes()) if (!raiz.persistente) DestruirAgora(raiz);
             SceneManagement.SceneManager.ativa = new SceneManagement.Scene(nome, cena.indice);
             Debug.Log("Scene loaded: " + nome);
-            Time.timeSinceLevelLoad = 0;
             Construir(cena.construtor);
             // As in Unity, what Awake destroyed while the scene loaded (copies of persistent managers) is gone before any Start.
             ProcessarDestruicoes();

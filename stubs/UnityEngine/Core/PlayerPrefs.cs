@@ -27,7 +27,6 @@ namespace UnityEngine {
         public static bool HasKey(string key) { return Valores.ContainsKey(key); }
         public static void SetInt(string key, int value) { Definir(key, value.ToString(CultureInfo.InvariantCulture)); }
         public static void SetFloat(string key, float value) { Definir(key, value.ToString("R", CultureInfo.InvariantCulture)); }
-        public static void SetString(string key, string value) { Definir(key, value.Replace("\t", " ").Replace("\n", " ")); }
         public static int GetInt(string key, int defaultValue = 0) {
             return Valores.TryGetValue(key, out string v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i : defaultValue;
         }
@@ -35,8 +34,6 @@ namespace UnityEngine {
             return Valores.TryGetValue(key, out string v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
         }
         public static string GetString(string key, string defaultValue = "") { return Valores.TryGetValue(key, out string v) ? v : defaultValue; }
-        public static void DeleteKey(string key) { if (Valores.Remove(key)) Gravar(); }
         public static void DeleteAll() { Valores.Clear(); Gravar(); }
-        public static void Save() { Gravar(); }
     }
 }

@@ -8,7 +8,6 @@ namespace UnityEngine {
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get; internal set; }
         public static float fixedTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
@@ -19,11 +18,10 @@ namespace UnityEngine {
             unscaledTime += unscaledDeltaTime;
             _deltaTime = unscaledDeltaTime * timeScale;
             time += _deltaTime;
-            timeSinceLevelLoad += _deltaTime;
         }
 
         internal static void Zerar() {
-            time = unscaledTime = unscaledDeltaTime = _deltaTime = timeSinceLevelLoad = fixedTime = 0;
+            time = unscaledTime = unscaledDeltaTime = _deltaTime = fixedTime = 0;
             timeScale = 1; fixedDeltaTime = 0.02f; frameCount = 0;
         }
     }

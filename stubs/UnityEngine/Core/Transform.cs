@@ -1,11 +1,10 @@
 // Stand-in for Unity's UnityEngine.Transform: the hierarchy and real local/world position, rotation and scale maths.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine {
     public enum Space { World, Self }
 
-    public partial class Transform : Component, IEnumerable {
+    public partial class Transform : Component {
         internal readonly List<Transform> filhos = new List<Transform>();
         Transform _parent;
         public Vector3 localPosition { get; set; }
@@ -24,7 +23,6 @@ namespace UnityEngine {
         public Transform root { get { return _parent is null ? this : _parent.root; } }
         public int childCount { get { return filhos.Count; } }
         public Transform GetChild(int index) { return filhos[index]; }
-        public IEnumerator GetEnumerator() { return filhos.ToArray().GetEnumerator(); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays) {
@@ -56,7 +54,6 @@ namespace UnityEngine {
             get { return _parent is null ? localScale : Vector3.Scale(_parent.lossyScale, localScale); }
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
         public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
@@ -66,18 +63,10 @@ namespace UnityEngine {
             Vector3 l = Quaternion.Inverse(rotation) * (p - position), e = lossyScale;
             return new Vector3(l.x / e.x, l.y / e.y, l.z / e.z);
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self) {
-            position += relativeTo == Space.Self ? rotation * translation : translation;
-        }
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) {
             Quaternion q = Quaternion.Euler(eulers);
             if (relativeTo == Space.Self) localRotation = localRotation * q; else rotation = q * rotation;
         }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
         public void LookAt(Transform target) { LookAt(target.position); }
         public void LookAt(Vector3 worldPosition) {
             Vector3 d = worldPosition - position;
@@ -94,14 +83,5 @@ namespace UnityEngine {
             }
             return atual;
         }
-
-        public void SetSiblingIndex(int index) {
-            if (_parent is null) return;
-            _parent.filhos.Remove(this);
-            _parent.filhos.Insert(Mathf.Clamp(index, 0, _parent.filhos.Count), this);
-        }
-        public int GetSiblingIndex() { return _parent is null ? 0 : _parent.filhos.IndexOf(this); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
     }
 }
