@@ -66,11 +66,10 @@ namespace UnityEngine {
                 Time.emPassoFixo = false;
             }
             Enviar("Update");
-            foreach (Behaviour b in Vivos().ToArray()) if (b is MonoBehaviour mb && mb.invocacoes.Count > 0) mb.ExecutarInvocacoes();
+            // Invoke fires whether the script is enabled and its object active or not, as in Unity.
             foreach (GameObject go in objetos.ToArray())
-                if (go && !go.activeInHierarchy)
-                    foreach (MonoBehaviour mb in go.componentes.OfType<MonoBehaviour>().ToArray())
-                        if (mb.invocacoes.Count > 0) mb.ExecutarInvocacoes();
+                foreach (MonoBehaviour mb in go.componentes.OfType<MonoBehaviour>().ToArray())
+                    if (mb && mb.invocacoes.Count > 0) mb.ExecutarInvocacoes();
             Rotinas(0);
             AfterUpdate?.Invoke();
             Enviar("LateUpdate");
