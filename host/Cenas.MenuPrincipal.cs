@@ -119,6 +119,7 @@ namespace Host {
             lojaRunas.smartScroll = Rolagem("LojaRolagem", painelLoja, lojaRunas.slotPanel);
             lojaRunas.textRunaNome = Escrita("LojaRunaNome", painelLoja);
             lojaRunas.textRunaDesc = Escrita("LojaRunaDesc", painelLoja);
+            lojaRunas.textInInventory = Add<Text>("textInInventory", painelLoja);
             lojaRunas.avatares = Objetos("Avatar", Personagens.Length, Ui("Avatares", painelLoja).transform);
             GameObject fecharLoja = Botao("LojaFechar", painelLoja, () => { lojaRunas.FecharLoja(); menu.PosicionarCamera(0); });
             var navFecharLoja = fecharLoja.AddComponent<NavigationButton>();
@@ -238,20 +239,20 @@ namespace Host {
             Ligar(selecaoPersonagem.botaoConfirmar, () => { selecaoPersonagem.FecharSelecaoPersonagem(true); selecaoMapa.AbrirSelecaoMapa(true); });
             Ligar(selecaoPersonagem.botaoDesbloquear, selecaoPersonagem.Desbloquear);
             Rotulo(selecaoPersonagem.botaoConfirmar, "MENU_CONFIRMAR");
-            GameObject voltar = Botao("PersonagemVoltar", selecaoPersonagem.canvas.transform, () => {
+            Voltar("PersonagemVoltar", selecaoPersonagem.canvas.transform, opcoes, () => {
                 selecaoPersonagem.FecharSelecaoPersonagem(false);
                 menu.PosicionarCamera(0);
             });
-            var navVoltar = voltar.AddComponent<NavigationButton>();
-            navVoltar.actionName = "Cancel";
-            navVoltar.overlayMenu = opcoes.canvas.gameObject;
-            Rotulo(voltar, "MENU_VOLTAR");
             Add<UISelectOnEnable>("Selecao", selecaoPersonagem.canvas.transform).selectable = selecaoPersonagem.botaoConfirmar;
             Ligar(selecaoMapa.botaoProximo, selecaoMapa.SelecionarProximo);
             Ligar(selecaoMapa.botaoAnterior, selecaoMapa.SelecionarAnterior);
             Ligar(selecaoMapa.botaoConfirmar, () => { selecaoMapa.Confirmar(); menu.Jogar(); });
             Ligar(selecaoMapa.botaoDesbloquear, selecaoMapa.Desbloquear);
             Rotulo(selecaoMapa.botaoConfirmar.gameObject, "MENU_CONFIRMAR");
+            Voltar("MapaVoltar", selecaoMapa.canvas.transform, opcoes, () => {
+                selecaoMapa.FecharSelecaoMapas(true);
+                selecaoPersonagem.AbrirSelecaoPersonagem(true);
+            });
 
             // The options list scrolls to the picker selected with the gamepad.
             var rolagem = Add<SmartScroll>("Rolagem", opcoes.canvas.transform);
@@ -319,7 +320,10 @@ namespace Host {
                 Component c = Ui(caminho, null, typeof(T), typeof(Button)).GetComponent(typeof(T));
                 foreach (string campo in new[] { "button", "rectTransform" })
                     if (c.GetType().GetField(campo) is System.Reflection.FieldInfo f) f.SetValue(c, c.GetComponent(f.FieldType));
-                return Preencher(c).gameObject;
+                Preencher(c);
+                // A skin's price sits inside the price display that SetOwned hides.
+                if (c is SkinSlot s) s.textPrice.transform.SetParent(s.priceDisplay.transform, false);
+                return c.gameObject;
             }).GetComponent<T>();
         }
 
@@ -353,6 +357,14 @@ namespace Host {
             GameObject b = Ui(nome, pai, typeof(Button));
             b.GetComponent<Button>().onClick.AddListener(acao);
             return b;
+        }
+
+        // A back button that the Cancel action presses too, except under the options overlay.
+        static void Voltar(string nome, Transform pai, Opcoes opcoes, UnityAction acao) {
+            var nav = Botao(nome, pai, acao).AddComponent<NavigationButton>();
+            nav.actionName = "Cancel";
+            nav.overlayMenu = opcoes.canvas.gameObject;
+            Rotulo(nav.gameObject, "MENU_VOLTAR");
         }
 
         static void Ligar(Component c, UnityAction acao) { Ligar(c.gameObject, acao); }

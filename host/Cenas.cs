@@ -112,6 +112,8 @@ namespace Host {
         static Toggle Chave(Transform pai, string nome, UnityAction<bool> acao) {
             var t = Add<Toggle>(nome, pai);
             t.gameObject.AddComponent<ToggleEffect>();
+            // On, as a new toggle in Unity: Opcoes' load turns off those saved off, with their handlers.
+            t.isOn = true;
             t.onValueChanged.AddListener(acao);
             return t;
         }

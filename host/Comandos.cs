@@ -45,9 +45,9 @@ namespace Host {
             Button b = UnityEngine.Object.FindObjectsOfType<Button>().Where(x => x.name == nome && x.enabled).Skip(n).FirstOrDefault();
             // A toggle of that name is switched, as a click on it does.
             Toggle t = b == null ? UnityEngine.Object.FindObjectsOfType<Toggle>().Where(x => x.name == nome && x.enabled).Skip(n).FirstOrDefault() : null;
-            if (t == null && b == null) { Console.WriteLine("No active button named " + nome); return false; }
-            // As the pointer does, the click selects what it presses.
+            // As Unity's pointer, the click passes by a control that is not interactable (itself or under its CanvasGroup), and selects what it presses.
             Selectable s = (Selectable)b ?? t;
+            if (s == null || !s.IsInteractable()) { Console.WriteLine("No active button named " + nome); return false; }
             if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(s.gameObject);
             if (t != null) t.isOn = !t.isOn; else b.onClick.Invoke();
             return true;

@@ -20,7 +20,8 @@ namespace Host {
             while (!sair && !comandos.IsCompleted) {
                 if (comandos.TryTake(out string linha, (int)(EngineHost.PassoQuadro * 1000))) {
                     Console.WriteLine("> " + linha);
-                    sair = !Comandos.Executar(linha) || sair;
+                    // As Unity does, an exception from the game's handlers is logged and play goes on.
+                    try { sair = !Comandos.Executar(linha) || sair; } catch (Exception e) { Debug.LogException(e); }
                 } else {
                     EngineHost.RunFrame();
                 }

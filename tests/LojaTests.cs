@@ -152,6 +152,8 @@ public class LojaTests : TesteJogo {
         RunaLojaSlot ima = UnityEngine.Object.FindObjectOfType<LojaRunas>().slotPanel.GetComponentsInChildren<RunaLojaSlot>(true)[2];
         Assert.True(ima.IsSoldOut);
         Assert.False(ima.button.interactable);
+        Clicar("Loja");
+        Assert.False(Host.Comandos.Clicar("RunaLojaSlot(Clone)#3"));
         Assert.Equal(100, MoedaManager.Instance.saldoJogador);
     }
 

@@ -77,6 +77,39 @@ public class MenuTests : TesteJogo {
     }
 
     [Fact]
+    public void CancelarNaTelaDeMapasVoltaAosPersonagens() {
+        MenuPrincipal menu = CarregarMenu();
+        Clicar("Jogar");
+        Clicar("PersonagemConfirmar");
+        Host.Comandos.Acao("Cancel");
+        EngineHost.RunSeconds(1);
+        Assert.True(menu.selecaoPersonagem.canvas.activeSelf);
+        Assert.False(UnityEngine.Object.FindObjectOfType<SelecaoMapa>().canvas.activeSelf);
+    }
+
+    [Fact]
+    public void AcoesDoMenuRespondemDepoisDeUmaPartida() {
+        PlayerPrefs.SetInt("TutorialExibido", 1);
+        CarregarMenu();
+        Clicar("Jogar");
+        Clicar("PersonagemConfirmar");
+        Clicar("MapaConfirmar");
+        EngineHost.RunSeconds(1);
+        Host.Comandos.Acao("Pause");
+        Clicar("PausaMenuPrincipal");
+        Clicar("ConfirmarSair");
+        EngineHost.RunSeconds(2);
+        MenuPrincipal menu = UnityEngine.Object.FindObjectOfType<MenuPrincipal>();
+
+        Host.Comandos.Acao("NextTab");
+        Assert.True(UnityEngine.Object.FindObjectOfType<NavigationTab>().tabs[1].isOn);
+        Clicar("Jogar");
+        Host.Comandos.Acao("Cancel");
+        EngineHost.RunSeconds(1);
+        Assert.False(menu.selecaoPersonagem.canvas.activeSelf);
+    }
+
+    [Fact]
     public void BotaoDeNavegacaoNaoAgeSobOMenuDeOpcoes() {
         MenuPrincipal menu = CarregarMenu();
         Clicar("Jogar");

@@ -50,9 +50,10 @@ namespace UnityEngine.InputSystem {
             SwitchCurrentActionMap(currentActionMap?.name ?? defaultActionMap ?? actions.actionMaps[0].name);
         }
 
+        // As Unity: the actions stay as they are (the first player shares the UI's asset) and listen to every device again.
         void OnDisable() {
             ativos.Remove(this);
-            currentActionMap?.Disable();
+            actions.devices = null;
             foreach (InputAction a in actions.actionMaps.SelectMany(m => m.actions)) {
                 a.started -= Encaminhar;
                 a.performed -= Encaminhar;
