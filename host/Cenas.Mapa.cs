@@ -99,6 +99,7 @@ namespace Host {
             PrefabsRunas();
 
             var inimigos = Add<InimigoManager>("InimigoManager");
+            C<Photon.Pun.PhotonView>(inimigos.gameObject).ObservedComponents.Add(inimigos);
             inimigos.inimigoHUDTemplate = PrefabInimigoHUD();
             inimigos.regiaoInicial = Obj("RegiaoInicial").transform;
             Obj("Posicionamentos", inimigos.regiaoInicial);

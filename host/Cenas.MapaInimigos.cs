@@ -93,6 +93,7 @@ namespace Host {
                         break;
                 }
                 mov.blobShadow = Parte("Sombra", e, Vector3.zero);
+                if (mov is IPunObservable) e.GetComponent<PhotonView>().ObservedComponents.Add(mov);
                 var anim = e.GetComponent<Animator>();
                 anim.AddEvent("Die", "EfeitosMorte", 0.3f);
                 anim.AddEvent("Die", "Destruir", 0.8f);

@@ -49,6 +49,7 @@ namespace Host {
                 mov.sombraMobile = Parte("SombraMobile", p, Vector3.zero);
 
                 var vida = C<VidaJogador>(p);
+                p.GetComponent<PhotonView>().ObservedComponents.Add(vida);
                 vida.collidersJogador = new Collider[] { corpo };
                 vida.avatar = new Sprite { name = "Avatar" + nome };
                 vida.jogadorHUD = PrefabJogadorHUD().GetComponent<JogadorHUD>();

@@ -89,6 +89,9 @@ namespace Host {
             if (PlayerInput.all.Count > 0) s += "Cursor: " + (Cursor.visible ? "visible" : "hidden") + "\n";
             int inimigos = GameObject.FindGameObjectsWithTag("Inimigo").Count(i => i.GetComponent<VidaInimigo>() is VidaInimigo v && !v.estaMorto);
             if (inimigos > 0) s += "Inimigos: " + inimigos + "\n";
+            // Online: what each view's owner last wrote to the server (InimigoManager's grid: a row an enemy).
+            foreach (var kv in StandInServer.Serialized.Where(kv => kv.Key && kv.Key.gameObject.activeInHierarchy))
+                s += "Servidor, " + kv.Key.name + ": " + string.Join(" ", kv.Value.Select(v => v is byte[] b ? SendMap.Deserialize<float[,]>(b).GetLength(0) + " posicoes" : v is int[] ids ? "ids " + string.Join(",", ids) : v)) + "\n";
             return s;
         }
 

@@ -1,5 +1,6 @@
 // Online play (issue 8): connecting, quick match, custom rooms, players coming and going, and the online match, through
 // the menu's lobby, the map and the Photon stand-in's server, with the host's commands for the other clients.
+using System.Linq;
 using ExitGames.Client.Photon;
 using Photon.Pun;
 using Photon.Realtime;
@@ -257,6 +258,43 @@ public class OnlineTests : TesteJogo {
         else EngineHost.RunSeconds(10);
         Comando("instanciar Ana Liz");
         Comando("remoto Ana playerReadySpawn=true");
+    }
+
+    // At the serialization rate the master's InimigoManager writes the enemies' grid (SendMap) and their ids to the server.
+    [Fact]
+    public void NaPartidaOnlineOServidorRecebeAsPosicoesDosInimigos() {
+        PartidaComAna(false);
+        EngineHost.RunSeconds(4);
+        PhotonView vista = InimigoManager.Instance.GetComponent<PhotonView>();
+        StandInServer.Serialized.Remove(vista);
+        for (int i = 0; i < 6 && !StandInServer.Serialized.ContainsKey(vista); i++) EngineHost.RunFrame();
+
+        float[,] grid = SendMap.Deserialize<float[,]>((byte[])StandInServer.Serialized[vista][0]);
+        int[] ids = (int[])StandInServer.Serialized[vista][1];
+        VidaInimigo[] inimigos = Object.FindObjectsOfType<VidaInimigo>();
+        Assert.NotEmpty(inimigos);
+        Assert.Equal(inimigos.Length, ids.Length);
+        for (int i = 0; i < ids.Length; i++) {
+            Transform t = inimigos.Single(v => v.ID == ids[i]).transform;
+            Assert.Equal(t.position, new Vector3(grid[i, 0], grid[i, 1], grid[i, 2]));
+        }
+    }
+
+    // A guest's InimigoManager reads the grid the server holds for the master's view and moves its enemies there.
+    [Fact]
+    public void NoConvidadoOInimigoManagerLevaOsInimigosAoGridDoMestre() {
+        Comando("remoto Bia onLobby=true");
+        Conectar();
+        Clicar("LobbyPartidaRapida");
+        PhotonNetwork.CurrentRoom.SetCustomProperties(new Hashtable { { "startMatch", 1 } });
+        EngineHost.RunSeconds(1);
+        Transform pomba = StandInServer.Instantiate(null, "Pomba", Vector3.zero, Quaternion.identity, new object[] { 5f, 7 }).transform;
+
+        StandInServer.Serialized[InimigoManager.Instance.GetComponent<PhotonView>()] =
+            new object[] { SendMap.Serialize(new float[,] { { 3, 0, 4, 90 } }), new[] { 7 } };
+        EngineHost.RunSeconds(2);
+        Assert.True(Vector3.Distance(new Vector3(3, 0, 4), pomba.position) < 0.01f);
+        Assert.Equal(90, pomba.eulerAngles.y, 1);
     }
 
     [Fact]

@@ -17,10 +17,12 @@ namespace Photon.Pun {
         static string regiao;
         static Room sala;
         static int ultimoViewID, sessao;
+        static float proximaSerializacao;
         static List<Action> fila;
         static List<object> alvos;
         static List<GameObject> instanciados;
         internal static Dictionary<string, Room> salas;
+        internal static Dictionary<PhotonView, object[]> serializados;
 
         public static Player LocalPlayer { get; private set; }
         public static bool AutomaticallySyncScene { get; set; }
@@ -28,6 +30,7 @@ namespace Photon.Pun {
         public static bool IsMessageQueueRunning { get; set; }
         public static LoadBalancingClient NetworkingClient { get; private set; }
         public static ServerSettings PhotonServerSettings { get; private set; }
+        public static int SerializationRate { get; set; }
 
         static PhotonNetwork() {
             Reset();
@@ -52,6 +55,9 @@ namespace Photon.Pun {
             IsMessageQueueRunning = true;
             NetworkingClient = new LoadBalancingClient();
             PhotonServerSettings = new ServerSettings();
+            SerializationRate = 10;
+            proximaSerializacao = 0;
+            serializados = new Dictionary<PhotonView, object[]>();
         }
 
         // What the server sends arrives on a later frame: each frame delivers what was queued before it (nothing after a disconnection).
@@ -61,6 +67,22 @@ namespace Photon.Pun {
             fila.Clear();
             int s = sessao;
             foreach (Action a in agora) if (s == sessao) a();
+            Serializar();
+        }
+
+        // At the serialization rate, while others are in the room: the owner's observed components write and the server keeps
+        // it for the view; a view of another client reads what the server holds for it.
+        static void Serializar() {
+            if (offline || sala == null || sala.Players.Count < 2 || Time.unscaledTime < proximaSerializacao) return;
+            proximaSerializacao = Time.unscaledTime + 1f / SerializationRate;
+            foreach (PhotonView v in UnityEngine.Object.FindObjectsOfType<PhotonView>()) {
+                serializados.TryGetValue(v, out object[] recebido);
+                if (v.ObservedComponents.Count == 0 || (!v.IsMine && recebido == null)) continue;
+                var stream = new PhotonStream(v.IsMine, v.IsMine ? null : recebido);
+                foreach (Component c in v.ObservedComponents)
+                    if (c is IPunObservable o) o.OnPhotonSerializeView(stream, new PhotonMessageInfo { photonView = v });
+                if (v.IsMine) serializados[v] = stream.ToArray();
+            }
         }
 
         // Offline everything happens inside the call, as in PUN's offline mode.

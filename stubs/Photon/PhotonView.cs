@@ -22,10 +22,12 @@ namespace Photon.Pun {
 
     // Values written with SendNext are read back in order with ReceiveNext.
     public class PhotonStream {
-        readonly Queue<object> valores = new Queue<object>();
+        readonly Queue<object> valores;
         public bool IsWriting { get; set; }
+        public PhotonStream(bool write, object[] incomingData) { IsWriting = write; valores = new Queue<object>(incomingData ?? new object[0]); }
         public void SendNext(object obj) { valores.Enqueue(obj); }
         public object ReceiveNext() { return valores.Dequeue(); }
+        public object[] ToArray() { return valores.ToArray(); }
     }
 
     public class PhotonView : MonoBehaviour {
@@ -33,6 +35,8 @@ namespace Photon.Pun {
         // Null for a room object (scene views and InstantiateRoomObject), which the master client controls.
         public Player Owner { get; set; }
         public object[] InstantiationData { get; set; }
+        // The components whose OnPhotonSerializeView runs at the serialization rate, as the inspector lists them.
+        public List<Component> ObservedComponents = new List<Component>();
 
         public bool IsMine { get { return Owner == null ? PhotonNetwork.IsMasterClient : Owner.IsLocal; } }
 

@@ -11,6 +11,9 @@ namespace Photon.Pun {
 
         public static Dictionary<string, Room> Rooms { get { return PhotonNetwork.salas; } }
 
+        // What each view's owner last wrote at the serialization rate (another client's view: what a test puts there).
+        public static Dictionary<PhotonView, object[]> Serialized { get { return PhotonNetwork.serializados; } }
+
         // A room made by another client (its master, actor 1), so JoinRoom by name can find it.
         public static Room CreateRoom(string name, RoomOptions options, string masterNickName) {
             Room r = new Room(name, options);
