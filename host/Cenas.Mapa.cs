@@ -130,7 +130,7 @@ namespace Host {
             Transform mana = Ui("UltimateSlider", stats.transform, typeof(Slider)).transform;
             Ui("ManaInfo", Ui("Fill Area", mana).transform, typeof(Text));
             Ui("BotaoGrp", mana);
-            Ui("Mensagem", mana, typeof(Text));
+            Legenda("Mensagem", mana, "HUD_ULTIMATE_CARREGANDO");
             Ui("Avatar", stats.transform, typeof(Image), typeof(AvatarJogador));
             Ui("Nome", stats.transform, typeof(Text)).SetActive(false);
             Ui("VelocidadeText", Ui("Velocidade", stats.transform).transform, typeof(Text));

@@ -43,7 +43,7 @@ namespace Host {
             var grama = Zona<GrassZone>("Grama", new Vector3(16, 0, 8), 6);
             grama.grassParticles = Efeito("GramaParticulas");
             // Enemies carry no body, so the death zone has a kinematic one for the physics to report them.
-            Zona<TriggerMorte>("ZonaMorte", new Vector3(14, 0, -10), 3).gameObject.AddComponent<Rigidbody>().isKinematic = true;
+            Zona<TriggerMorte>("ZonaMorte", new Vector3(7, 0, -17), 3).gameObject.AddComponent<Rigidbody>().isKinematic = true;
             var audio = Zona<TriggerAudio>("ZonaAudio", new Vector3(10, 0, 3), 2);
             audio.audioSource = Add<AudioSource>("SomAmbiente");
             audio.audioSource.enabled = false;
@@ -76,7 +76,7 @@ namespace Host {
 
             // The pigeons leave poop where they die; the pooping pigeon comes from round 3.
             PrefabInimigo("Pomba").GetComponent<VidaInimigo>().coco = PrefabCoco();
-            inimigos.inimigos = inimigos.inimigos.Append(TipoInimigo(inimigos.transform, PrefabPombaCagona(), 4, 0.5f, 3, 3)).ToArray();
+            inimigos.inimigos = inimigos.inimigos.Append(TipoInimigo(inimigos.transform, PrefabPombaExplosiva<InimigoCagao>("PombaCagona", 15), 4, 0.5f, 3, 3)).ToArray();
 
             Batalha(gm, hud, es, cameraRig);
         }
@@ -153,16 +153,16 @@ namespace Host {
             });
         }
 
-        // A pigeon that runs at the players and bursts in poop when it touches one or dies, after a blinking countdown.
-        static GameObject PrefabPombaCagona() {
-            GameObject e = PrefabInimigo("PombaCagona");
-            if (e.GetComponent<InimigoCagao>()) return e;
+        // A pigeon that runs at the players and bursts (in poop, or in flames) when it touches one or dies, after a blinking countdown.
+        static GameObject PrefabPombaExplosiva<T>(string nome, int dano) where T : Explosivo {
+            GameObject e = PrefabInimigo(nome);
+            if (e.GetComponent<T>()) return e;
             var vida = e.GetComponent<VidaInimigo>();
             vida.usarDelay = true;
             vida.delayDestruicao = 1;
             C<AudioSource>(e);
-            var cagao = (InimigoCagao)Armar(C<InimigoCagao>(e), false);
-            (cagao.afetarPlayer, cagao.danoExplosao, cagao.alcanceExplosao) = (true, 15, 3);
+            var explosivo = Armar(C<T>(e), false);
+            (explosivo.afetarPlayer, explosivo.danoExplosao, explosivo.alcanceExplosao) = (true, dano, 3);
             e.GetComponent<Animator>().AddEvent("Die", "Explodir", 0.1f);
             return e;
         }

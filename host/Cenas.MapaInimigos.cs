@@ -16,6 +16,7 @@ namespace Host {
                 TipoInimigo(pai, PrefabInimigo("PombaGigante"), 4, 0.5f, 4, 1),
                 TipoInimigo(pai, PrefabInimigo("PombaBombardeira"), 4, 0.5f, 4, 1),
                 TipoInimigo(pai, PrefabInimigo("Besouro"), 4, 0.5f, 3, 1),
+                TipoInimigo(pai, PrefabPombaExplosiva<InimigoExplosivo>("PombaExplosiva", 30), 4, 0.5f, 3, 2),
             };
         }
 
@@ -135,6 +136,7 @@ namespace Host {
                 GameObject n = Obj("Ninho", null, typeof(Animator), typeof(PhotonView), typeof(BoxCollider), typeof(LootDrop));
                 n.tag = "Inimigo";
                 n.layer = Atiravel;
+                (n.GetComponent<BoxCollider>().center, n.GetComponent<BoxCollider>().size) = (new Vector3(0, 1, 0), new Vector3(1, 2, 1));   // on the ground, as an enemy's body
                 var vida = Vida(n);
                 vida.comunicarInimigoMorto = false;
                 vida.usaHUD = false;
@@ -165,7 +167,7 @@ namespace Host {
 
         static void PrefabsLoot(LootManager loot) {
             loot.itens = new[] {
-                PrefabLoot<Dinheiro>("Dinheiro", l => { }),
+                PrefabLoot<Dinheiro>("Dinheiro", l => l.moedas = 50),
                 PrefabLoot<PocaoVida>("PocaoVida", l => l.quantidade = 20),
                 PrefabLoot<PocaoMana>("PocaoMana", l => l.quantidade = 20),
                 PrefabLoot<CaixaMunicao>("CaixaMunicao", l => { }),

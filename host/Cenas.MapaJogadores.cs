@@ -80,6 +80,7 @@ namespace Host {
                 ima.trigger = campoIma.GetComponent<SphereCollider>();
                 ima.trigger.isTrigger = true;
                 ima.trigger.radius = 6;
+                Parte("Modelo", p, Vector3.zero, typeof(SkinnedMeshRenderer));   // the model, dressed in the equipped skin
                 C<PlayerSkin>(p);
 
                 // The "Player" actions wired to the controller as the inspector does; the flying character jumps and flies on Dash.
@@ -146,6 +147,7 @@ namespace Host {
                 case 2:
                     var ron = C<UltimateMago>(p);
                     ron.magiaGelo = PrefabMagia<MagiaExplosiva>("MagiaGeloUltimate", typeof(ExplosivoFenda), PrefabFenda<FendaGelo>("FendaGelo"));
+                    ron.magiaGelo.transform.rotation = Quaternion.Euler(90, 0, 0);   // the spells fall from the sky
                     return ron;
                 default:
                     Armar(C<Explosivo>(p), false);

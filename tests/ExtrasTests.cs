@@ -123,6 +123,19 @@ public class ExtrasTests : TestePartida {
         Assert.InRange(ultimate.progresso, 0, 50);
     }
 
+    // Ron's blizzard falls within its range around him and hurts the enemies there.
+    [Fact]
+    public void NevascaDeRonCaiEmVoltaDeleEFereOsInimigos() {
+        CarregarMapa(2);
+        var ultimate = jogador.GetComponent<UltimateMago>();
+        ultimate.rangeMax = 3;
+        VidaInimigo pomba = Inimigo("Pomba", new Vector3(0, 0, 4));
+        ultimate.AddPontos(1000);
+        Acao("Ultimate");
+        EngineHost.RunSeconds(2);
+        Assert.True(pomba.vidaAtual < 51);
+    }
+
     // Pressed short of full, it is refused with the message and nothing spent; every 30th kill raises the kills' multiplier;
     // a full bar takes no more.
     [Fact]
@@ -131,7 +144,8 @@ public class ExtrasTests : TestePartida {
         var ultimate = jogador.GetComponent<Ultimate>();
         for (int i = 0; i < 29; i++) ultimate.InimigoMorto(5);
         Acao("Ultimate");
-        Assert.True(GameObject.FindGameObjectWithTag("1_PlayerStats").transform.Find("UltimateSlider/Mensagem").gameObject.activeSelf);
+        Text recusa = GameObject.FindGameObjectWithTag("1_PlayerStats").transform.Find("UltimateSlider/Mensagem").GetComponent<Text>();
+        Assert.Equal((true, "Ultimate not charged yet!"), (recusa.gameObject.activeSelf, recusa.text));
         Assert.Equal(29 * 5, ultimate.progresso);
         ultimate.InimigoMorto(5);
         Assert.Equal(29 * 5 + 10, ultimate.progresso);

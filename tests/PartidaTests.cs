@@ -358,7 +358,7 @@ public class PartidaTests : TestePartida {
             Assert.True(GameObject.Find("Texto" + item + "(Clone)"));
         }
         EngineHost.RunSeconds(1);
-        Assert.Equal("5", GameObject.FindGameObjectWithTag("SaldoPartida").GetComponent<Text>().text);
+        Assert.Equal("50", GameObject.FindGameObjectWithTag("SaldoPartida").GetComponent<Text>().text);
         Assert.Equal(90, vida.vidaAtual);
         Assert.Equal(20, jogador.GetComponent<Ultimate>().progresso);
         Assert.Equal(12, jogador.GetComponent<Inventario>().CurrentWeapon.municaoAtual);
@@ -369,7 +369,7 @@ public class PartidaTests : TestePartida {
         LootManager.Instance.DropItem("Dinheiro", aqui + new Vector3(5, 0, 0), Quaternion.identity);
         LootManager.Instance.DropItem("Dinheiro", aqui + new Vector3(20, 0, 0), Quaternion.identity);
         EngineHost.RunSeconds(1);
-        Assert.Equal(10, MoedaManager.Instance.saldoPartida);
+        Assert.Equal(100, MoedaManager.Instance.saldoPartida);
         Loot longe = Object.FindObjectsOfType<Dinheiro>().Single();
         EngineHost.RunSeconds(5.3f);
         Assert.False(longe.meshRenderer.enabled);
@@ -490,5 +490,29 @@ public class PartidaTests : TestePartida {
         Assert.Equal(51 - 40 / 5, pomba.vidaAtual);
         EngineHost.RunSeconds(1.6f);
         Assert.Equal(51 - 40 / 5 - 40, pomba.vidaAtual);
+    }
+
+    // The skin equipped in the menu dresses the character in a match.
+    [Fact]
+    public void SkinEquipadaVesteOPersonagemNaPartida() {
+        LojaTests.SaveAnterior(s => s.SalvarSkinsEquipadas(new List<Skin> { new Skin(1, 0, 1000, "Jim_Gold", "#FFC83D") }, false));
+        CarregarMapa(0);
+        Assert.Equal("Jim_Gold", jogador.GetComponentInChildren<SkinnedMeshRenderer>().material.mainTexture.name);
+    }
+
+    // The exploding pigeon runs at the player and blows up on touching him; shot dead, it blows up when its countdown ends.
+    [Fact]
+    public void PombaExplosivaExplodeAoTocarOJogadorOuAoFimDaContagemQuandoMorta() {
+        CarregarMapa(0);
+        var vida = jogador.GetComponent<VidaJogador>();
+        VidaInimigo explosiva = Inimigo("PombaExplosiva", new Vector3(0, 0, 4));
+        EngineHost.RunSeconds(2);
+        Assert.Equal((true, 70), (explosiva.estaMorto, vida.vidaAtual));
+        EngineHost.RunSeconds(2);
+        Inimigo("PombaExplosiva", new Vector3(0, 0, 2)).LevarDano(999, 1);
+        EngineHost.RunSeconds(0.9f);
+        Assert.Equal(70, vida.vidaAtual);
+        EngineHost.RunSeconds(0.4f);
+        Assert.Equal(40, vida.vidaAtual);
     }
 }
