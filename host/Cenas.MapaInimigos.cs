@@ -30,6 +30,14 @@ namespace Host {
             return i;
         }
 
+        // The body of a player, an enemy or a nest: its box collider standing on the ground, 2 m high.
+        static BoxCollider Corpo(GameObject go) {
+            var corpo = go.GetComponent<BoxCollider>();
+            corpo.center = new Vector3(0, 1, 0);
+            corpo.size = new Vector3(1, 2, 1);
+            return corpo;
+        }
+
         // An enemy: its body (shootable), the trigger of its reach, a nav agent, health, movement and attack of its kind, and
         // the clips' events of its death (effects, then back to the pool) and of its ranged attack.
         static GameObject PrefabInimigo(string nome) {
@@ -38,9 +46,7 @@ namespace Host {
                     typeof(SphereCollider), typeof(LootDrop));
                 e.tag = "Inimigo";
                 e.layer = Atiravel;
-                var corpo = e.GetComponent<BoxCollider>();
-                corpo.center = new Vector3(0, 1, 0);
-                corpo.size = new Vector3(1, 2, 1);
+                Corpo(e);
                 // Melee enemies stop short of the player, within their reach.
                 e.GetComponent<NavMeshAgent>().stoppingDistance = 1.2f;
                 var alcance = e.GetComponent<SphereCollider>();
@@ -137,7 +143,7 @@ namespace Host {
                 GameObject n = Obj("Ninho", null, typeof(Animator), typeof(PhotonView), typeof(BoxCollider), typeof(LootDrop));
                 n.tag = "Inimigo";
                 n.layer = Atiravel;
-                (n.GetComponent<BoxCollider>().center, n.GetComponent<BoxCollider>().size) = (new Vector3(0, 1, 0), new Vector3(1, 2, 1));   // on the ground, as an enemy's body
+                Corpo(n);
                 var vida = Vida(n);
                 vida.comunicarInimigoMorto = false;
                 vida.usaHUD = false;

@@ -38,9 +38,7 @@ namespace Host {
                     typeof(Animator), typeof(AudioSource));
                 p.tag = "Player";
                 p.layer = CamadaJogador;
-                var corpo = p.GetComponent<BoxCollider>();
-                corpo.center = new Vector3(0, 1, 0);
-                corpo.size = new Vector3(1, 2, 1);
+                BoxCollider corpo = Corpo(p);
 
                 var mov = C<MovimentoJogador>(p);
                 mov.usaDash = personagem != 3;
