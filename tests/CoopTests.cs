@@ -20,9 +20,8 @@ public class CoopTests : TestePartida {
     // takes the corner layout; cancelling adds nobody and resumes.
     [Fact]
     public void JogadorEntraPeloControleEscolhePersonagemENasceComHUDERunas() {
-        new GameObject("SaveManager").AddComponent<SaveManager>().SalvarRunasSelecionadas(new List<Runa> {
-            new Runa(0, 1500, 0, true, new[] { -1 }, "RunaVida") }, true);
-        EngineHost.ResetWorld();
+        LojaTests.SaveAnterior(s => s.SalvarRunasSelecionadas(new List<Runa> {
+            new Runa(0, 1500, 0, true, new[] { -1 }, "RunaVida") }, false));
         CarregarMapa(0);
         Acao("Join", null, "Gamepad");
         EngineHost.RunSeconds(0.5f);

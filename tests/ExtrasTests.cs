@@ -77,9 +77,8 @@ public class ExtrasTests : TestePartida {
     // with the upgrades bought (the speed: base price times the next upgrade's number).
     [Fact]
     public void RunaDePromocaoReajustaOsPrecosEAFeiraCobraPorUpgrade() {
-        new GameObject("SaveManager").AddComponent<SaveManager>().SalvarRunasSelecionadas(new List<Runa> {
-            new Runa(4, 300, 1, false, new[] { -1 }, "RunaPromocao") }, true);
-        EngineHost.ResetWorld();
+        LojaTests.SaveAnterior(s => s.SalvarRunasSelecionadas(new List<Runa> {
+            new Runa(4, 300, 1, false, new[] { -1 }, "RunaPromocao") }, false));
         CarregarMapa(0);
         Score.Instance.AddScore(3000, 1);
         IrPara("BancaPipocaArma");
@@ -191,9 +190,8 @@ public class ExtrasTests : TestePartida {
     // an achievement reached again in a later match is not unlocked twice.
     [Fact]
     public void DanoUltimateERunasImpedemSuasConquistasEAsJaLiberadasNaoRepetem() {
-        new GameObject("SaveManager").AddComponent<SaveManager>().SalvarRunasSelecionadas(new List<Runa> {
-            new Runa(3, 400, 1, false, new[] { -1 }, "RunaPontos") }, true);
-        EngineHost.ResetWorld();
+        LojaTests.SaveAnterior(s => s.SalvarRunasSelecionadas(new List<Runa> {
+            new Runa(3, 400, 1, false, new[] { -1 }, "RunaPontos") }, false));
         CarregarMapa(0);
         jogador.GetComponent<VidaJogador>().LevarDano(10);
         jogador.GetComponent<Ultimate>().AddPontos(1000);

@@ -16,9 +16,8 @@ public class PartidaTests : TestePartida {
 
     [Fact]
     public void PartidaComecaComOPersonagemEscolhidoSuasRunasEORound1() {
-        new GameObject("SaveManager").AddComponent<SaveManager>().SalvarRunasSelecionadas(new List<Runa> {
-            new Runa(0, 1500, 0, true, new[] { -1 }, "RunaVida"), new Runa(3, 400, 1, false, new[] { -1 }, "RunaPontos"), new Runa() }, true);
-        EngineHost.ResetWorld();
+        LojaTests.SaveAnterior(s => s.SalvarRunasSelecionadas(new List<Runa> {
+            new Runa(0, 1500, 0, true, new[] { -1 }, "RunaVida"), new Runa(3, 400, 1, false, new[] { -1 }, "RunaPontos"), new Runa() }, false));
 
         CarregarMapa(2);
         EngineHost.RunFrames(2);
@@ -317,9 +316,8 @@ public class PartidaTests : TestePartida {
     // rebirth's extra life revives the player, invulnerable for 6 s; the last death is game over.
     [Fact]
     public void BicadasTiramVidaComFlashVidaCriticaReviveComRunaInvencivelEGameOverNaUltima() {
-        new GameObject("SaveManager").AddComponent<SaveManager>().SalvarRunasSelecionadas(new List<Runa> {
-            new Runa(8, 800, 1, true, new[] { -1 }, "RunaRessurreicao") }, true);
-        EngineHost.ResetWorld();
+        LojaTests.SaveAnterior(s => s.SalvarRunasSelecionadas(new List<Runa> {
+            new Runa(8, 800, 1, true, new[] { -1 }, "RunaRessurreicao") }, false));
         CarregarMapa(0);
         var vida = jogador.GetComponent<VidaJogador>();
         Inimigo("Pomba", new Vector3(0, 0, 3));
