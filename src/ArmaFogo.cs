@@ -49,8 +49,7 @@ public class ArmaFogo : Arma
         // InitPools later.
         if(PlayerManager.Instance == null) return false;
 
-        // Each pool is created only if its prefab is assigned; MostrarEfeitos still uses the
-        // tracer, muzzle and impact pools without checking them.
+        // Each pool is created only if its prefab is assigned; MostrarEfeitos skips a missing one.
         if (this.hitParticle)
             this.impactEffectPool = EZObjectPool.CreateObjectPool(hitParticle, hitParticle.name, 20, true, true, true);
         if (this.tracerParticle)
@@ -146,11 +145,13 @@ public class ArmaFogo : Arma
         //Toca o sfx do tiro
         SoundManager.Instance.PlaySFXAt(clipIdAtaque, muzzlePoint.position, clipVolume, 1, 0.1f, 1, 1.5f);
         
-        GameObject tracer;
-        tracerEffectPool.TryGetNextObject(muzzlePoint.position, Quaternion.LookRotation(ataqueDirection), out tracer );
+        GameObject tracer = null;
+        if (tracerEffectPool)
+            tracerEffectPool.TryGetNextObject(muzzlePoint.position, Quaternion.LookRotation(ataqueDirection), out tracer );
        
         //Criar um athendedor pro efeito de particula
-        muzzleEffectPool.TryGetNextObject(muzzlePoint.position, Quaternion.LookRotation(ataqueDirection));
+        if (muzzleEffectPool)
+            muzzleEffectPool.TryGetNextObject(muzzlePoint.position, Quaternion.LookRotation(ataqueDirection));
 
         //Criar o efeito da capsula
         if (capsulaPool)
@@ -166,7 +167,8 @@ public class ArmaFogo : Arma
         //Efeito de impacto
         if (tipoAcerto != 0)
         {
-            impactEffectPool.TryGetNextObject(hitPoint, Quaternion.LookRotation(hitNormal));
+            if (impactEffectPool)
+                impactEffectPool.TryGetNextObject(hitPoint, Quaternion.LookRotation(hitNormal));
             SoundManager.Instance.PlaySFXAt(this.clipIdHit, hitPoint, this.clipVolume, 1, 0.1f, 1, 2);
         }
             

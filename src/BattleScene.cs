@@ -85,6 +85,7 @@ public class BattleScene : MonoBehaviour
     IBattleWeapon picooWeapon;
 
     int nPopcorns;
+    Inventario playerInventory;
     GameObject instPopcorn;
     int pointsEarned;
     float charInterval = 0.017f;
@@ -266,7 +267,8 @@ public class BattleScene : MonoBehaviour
         playerID = player.GetComponent<IdentificadorPlayer>().IdJogador;
 
 		nPopcorns = 0;
-		foreach (Arma arma in player.GetComponent<Inventario>().GetArmasInventario())
+		playerInventory = player.GetComponent<Inventario>();
+		foreach (Arma arma in playerInventory.GetArmasInventario())
 		{
 			if (arma != null && arma.GetType() == typeof(ArmaArremesso) && 
 			    arma.NOME_KEY.Contains("PIPOCA"))
@@ -457,6 +459,19 @@ public class BattleScene : MonoBehaviour
 		nPopcorns--;
 		textNumberPopcorns.text = nPopcorns.ToString();
 		buttonPopcorn.interactable = nPopcorns > 0;
+
+		// The thrown popcorn leaves the inventory too, so the next battle counts it no more.
+		foreach (Arma arma in playerInventory.GetArmasInventario())
+		{
+			if (arma != null && arma.GetType() == typeof(ArmaArremesso) &&
+			    arma.NOME_KEY.Contains("PIPOCA") && arma.municaoAtual > 0)
+			{
+				arma.municaoAtual--;
+				if (arma == playerInventory.CurrentWeapon)
+					arma.AtualizarUI();
+				break;
+			}
+		}
 
         buttonsGroup.SetActive(false);
         textBattleMsgSmall.gameObject.SetActive(false);

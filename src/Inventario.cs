@@ -298,8 +298,8 @@ public class Inventario : MonoBehaviour
             InstanciarArma(slotLivre, novaArma, false); // Carrega uma nova arma no slot livre
         }
 
-        // Define a arma como ativa
-        if (ativarArma)
+        // Define a arma como ativa; one that took the active slot is always shown
+        if (ativarArma || slotLivre == armaAtual)
         {
             SoundManager.Instance.PlaySFX(2, 0.2f, 1f);
             AtivarArma(slotLivre);
@@ -322,7 +322,7 @@ public class Inventario : MonoBehaviour
         else // Deixa as 3 últimas armas únicas para cada inventário
         {
             InstanciarArma(0, novaArma, true); // Substitui a arma do slot runa pela nova
-            if (ativarArma)
+            if (ativarArma || armaAtual == 0)
             {
                 AtivarArma(0);
             }

@@ -123,9 +123,10 @@ public class Loot : MonoBehaviour {
 
     private void OnEnable ()
     {
-        // Loot that never expires skips the pooling reset.
+        // Loot that never expires skips the pooling reset, but can be collected again.
         if (!sumirAposTempo)
         {
+            jaPegou = false;
             return;
         }
 

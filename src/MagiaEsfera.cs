@@ -30,7 +30,7 @@ public class MagiaEsfera : MagiaExplosiva
 
             if (PhotonNetwork.OfflineMode)
             {
-                AposOnTriggerEnter(other);
+                ExplodirEsfera();
             }
             else
             {

@@ -17,6 +17,7 @@ public class MovimentoJogador : MonoBehaviour
     float duracaoDash = .1f;
     float cooldownDash = 1;
     float multiplicadorVelocidade = 1;
+    float multiplicadorDefinido = 1;
     float speedAnim = 1;
 
     string sAnimIdle = "idle";
@@ -260,7 +261,7 @@ public class MovimentoJogador : MonoBehaviour
 
     public void SetMultiplicadorVelocidade(float multiplicador)
     {
-        multiplicadorVelocidade = multiplicador;
+        multiplicadorVelocidade = multiplicadorDefinido = multiplicador;
     }
     public void SetMultiplicadorTemporario(float multiplicador, float tempo, GameObject efeito)
     {
@@ -278,9 +279,8 @@ public class MovimentoJogador : MonoBehaviour
         GameObject efeitoInstancia = Instantiate(efeito, this.transform.position, efeito.transform.rotation, this.transform);
         yield return new WaitForSeconds(tempo);
         speedAnim = velocidade / 5f;
-        // Resets to 1, not the earlier value, wiping any SetMultiplicadorVelocidade set during the
-        // effect.
-        multiplicadorVelocidade = 1;
+        // Back to the multiplier SetMultiplicadorVelocidade last set, before or during the effect.
+        multiplicadorVelocidade = multiplicadorDefinido;
         Destroy(efeitoInstancia);
         efeitoMultiplicador = false;
     }

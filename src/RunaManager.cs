@@ -138,7 +138,8 @@ public class RunaManager : MonoBehaviour {
 
     /// <summary>
     /// A rune already in the inventory only gets its quantity raised. A new rune takes the lowest
-    /// free slot.
+    /// free slot, or the last one when every slot is taken (slots may repeat, as the menu's runes
+    /// all take slot 1).
     /// </summary>
     private void AddRuna(Runa runa) {
         int index = GetIndex(runa);
@@ -147,7 +148,7 @@ public class RunaManager : MonoBehaviour {
             listaRunasInventario[index].Quantidade++;
         } else {
 
-            int slot = -1;
+            int slot = this.slots.Length - 1;
             for (int i = 0; i < this.slots.Length; i++) {
                 if (this.slots[i] == -1) {
                     slot = i;

@@ -27,6 +27,7 @@ public class Score : MonoBehaviour
     /// </summary>
     public int PontosAcumulados => pontosAcumulados - pontosAusentes;
     private int multiplicador = 1;
+    private int multiplicacoesIgnoradas;
     private float multCoop = 1;
 
     private PhotonView photonView;
@@ -163,9 +164,10 @@ public class Score : MonoBehaviour
     [PunRPC]
     private void SetMultiplicadorPUN(int fator, bool multiplicar)
     {
-        // While the multiplier is above 1, a new multiply is ignored, so boosts don't stack.
-        // Division is integer, so 4 / 2 gives 2.
-        if (multiplicar && multiplicador > 1) return;
+        // While the multiplier is above 1, a new multiply is ignored, so boosts don't stack; as
+        // many divisions are then ignored too. Division is integer, so 4 / 2 gives 2.
+        if (multiplicar && multiplicador > 1) { multiplicacoesIgnoradas++; return; }
+        if (!multiplicar && multiplicacoesIgnoradas > 0) { multiplicacoesIgnoradas--; return; }
         if (multiplicar) multiplicador *= fator;
         else multiplicador /= fator;
     }

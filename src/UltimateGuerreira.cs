@@ -97,7 +97,7 @@ public class UltimateGuerreira : Ultimate
         {
             // Each dagger is thrown along the current facing, so the spin spreads them in a
             // circle.
-            Instantiate(adaga, transform.position + offsetInstancia, Quaternion.LookRotation(transform.forward));
+            Instantiate(adaga, transform.position + transform.rotation * offsetInstancia, Quaternion.LookRotation(transform.forward));
             SoundManager.Instance.PlaySFXAt(54, transform.position, 1f, 1f, 0.1f, 1f, 1f);
 
             restante--;

@@ -358,11 +358,12 @@ public class ExtrasTests : TestePartida {
     }
 
     // Popcorn thrown may capture Picoo, the likelier the weaker it is: caught, Picoo is unlocked for good and everyone
-    // gets 200 points; a miss lets Picoo attack.
+    // gets 200 points; a miss lets Picoo attack. Each popcorn thrown is gone from the inventory.
     [Fact]
     public void PipocaCapturaPicooQueFicaDesbloqueado() {
         CarregarMapa(0);
         jogador.GetComponent<Inventario>().SetNovaArma(Host.Cenas.Armas()["ARMAMENTO_PIPOCA"], true);
+        Arma pipoca = jogador.GetComponent<Inventario>().CurrentWeapon;
         jogador.GetComponent<VidaJogador>().AumentarVida(100);
         BatalhaNaGrama();
         Assert.Equal("5", Texto("NumeroPipocas"));
@@ -371,10 +372,11 @@ public class ExtrasTests : TestePartida {
         Assert.Equal(("Oh no! Picoo broke free!", "4"), (Msg(), BattleScene.Instance.textNumberPopcorns.text));
         EngineHost.RunSeconds(4);
         for (int i = 0; i < 4; i++) { Botao("BatalhaAtacar"); EngineHost.RunSeconds(4); }
-        while (BattleScene.Instance.BattleStarted && Host.Comandos.Clicar("BatalhaPipoca")) EngineHost.RunSeconds(12);
+        int arremessos = 1;
+        while (BattleScene.Instance.BattleStarted && Host.Comandos.Clicar("BatalhaPipoca")) { arremessos++; EngineHost.RunSeconds(12); }
         Assert.Equal("Picoo can now be played!", Msg());
         EngineHost.RunSeconds(6);
-        Assert.Equal(200, Score.Instance.PontosAcumulados);
+        Assert.Equal((200, 5 - arremessos), (Score.Instance.PontosAcumulados, pipoca.municaoAtual));
         Assert.True(SaveManager.Instance.GetDesbloqueavelPersonagem("Picoo"));
     }
 

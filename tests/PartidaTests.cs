@@ -375,10 +375,12 @@ public class PartidaTests : TestePartida {
         Assert.False(longe.gameObject.activeSelf);
     }
 
-    // Loot reused from its pool blinks from the same time before it goes as it did the first time.
+    // Loot reused from its pool blinks from the same time before it goes as it did the first time; loot that never
+    // expires is collected again when reused.
     [Fact]
     public void LootReusadoDoPoolPiscaDesdeOMesmoTempo() {
         CarregarMapa(0);
+        jogador.GetComponent<VidaJogador>().invencivel = true;
         Vector3 longe = jogador.transform.position + new Vector3(20, 0, 0);
         LootManager.Instance.DropItem("Dinheiro", longe, Quaternion.identity);
         Loot primeiro = Object.FindObjectsOfType<Dinheiro>().Single();
@@ -387,6 +389,61 @@ public class PartidaTests : TestePartida {
         Assert.Same(primeiro, Object.FindObjectsOfType<Dinheiro>().Single());
         EngineHost.RunSeconds(5.3f);
         Assert.False(primeiro.meshRenderer.enabled);
+
+        primeiro.sumirAposTempo = false;
+        for (int i = 0; i < 2; i++) {
+            primeiro.transform.position = jogador.transform.position;
+            EngineHost.RunSeconds(0.1f);
+            LootManager.Instance.DropItem("Dinheiro", longe, Quaternion.identity);
+        }
+        Assert.Equal(100, MoedaManager.Instance.saldoPartida);
+    }
+
+    // A weapon taken with a full inventory and no switch to it replaces the active one, and is the one shown, with its details.
+    [Fact]
+    public void ArmaNovaSemTrocarComInventarioCheioSubstituiAAtualEAparece() {
+        CarregarMapa(0);
+        var inventario = jogador.GetComponent<Inventario>();
+        foreach (string chave in new[] { "ARMAMENTO_BESTA", "ARMAMENTO_BOMBA", "ARMAMENTO_PIPOCA" })
+            inventario.SetNovaArma(Host.Cenas.Armas()[chave], false);
+        Assert.Equal("ARMAMENTO_PIPOCA", inventario.CurrentWeapon.NOME_KEY);
+        Assert.True(inventario.CurrentWeapon.gameObject.activeInHierarchy);
+        Assert.Equal("Popcorn", GameObject.FindGameObjectWithTag("1_Inventario").GetComponentInChildren<DetalhesArma>().textoNome.text);
+    }
+
+    // A sphere spell left piercing (its default) explodes on the enemy it hits, offline as online.
+    [Fact]
+    public void EsferaQueAtravessaExplodeNoInimigoQueAcerta() {
+        CarregarMapa(2);
+        VidaInimigo pomba = Inimigo("Pomba", new Vector3(0, 0, 6));
+        GameObject prefab = Host.Cenas.Armas()["ARMAMENTO_CAJADO_ESFERAS"].GetComponent<CajadoEsferas>().magiaEspecialProjetil;
+        var esfera = Object.Instantiate(prefab, pomba.transform.position + new Vector3(0, 1, -2), Quaternion.identity).GetComponent<MagiaEsfera>();
+        esfera.atravessarInimigos = true;
+        esfera.SetDano(10, jogador.transform, 1);
+        EngineHost.RunSeconds(1);
+        Assert.Equal(51 - 10 - 2 * 10, pomba.vidaAtual);
+    }
+
+    // A rune found new while every slot of the rune inventory is taken still joins the inventory.
+    [Fact]
+    public void RunaNovaComTodosOsSlotsTomadosEntraNoInventario() {
+        LojaTests.SaveAnterior(s => s.SalvarInventario(Enumerable.Range(0, InventarioRunas.numeroSlots)
+            .Select(i => new RunaData(new Runa(0, 1500, 0, true, new[] { -1 }, "RunaVida"), 1, i)).ToList(), false));
+        CarregarMapa(0);
+        RunaManager.Instance.ColetarRuna(3);
+        RunaManager.Instance.SalvarInventario();
+        Assert.Equal(3, SaveManager.Instance.GetInventario().Last().Runa.ID);
+    }
+
+    // Two score boosts that overlap don't stack; once both have ended, a gain counts once, not zero.
+    [Fact]
+    public void BoostsDePontosSobrepostosAoAcabarNaoZeramOsGanhos() {
+        CarregarMapa(0);
+        for (int i = 0; i < 2; i++) Score.Instance.SetMultiplicador(2, true);
+        Score.Instance.AddScore(10, 1);
+        for (int i = 0; i < 2; i++) Score.Instance.SetMultiplicador(2, false);
+        Score.Instance.AddScore(10, 1);
+        Assert.Equal(2 * 10 + 10, Score.Instance.PontosAcumulados);
     }
 
     // The first match opens on the tutorial guide, with time stopped, and later ones don't; the pause stops time and Cancel
