@@ -24,6 +24,7 @@ public class Bomba : Explosivo
     private AudioClip clipVaiExplodir;
 
     private float lastBounce;
+    private float defaultTempoPiscando;
 
     protected override void Awake()
     {
@@ -34,6 +35,7 @@ public class Bomba : Explosivo
         // only this bomb.
         matOriginal = meshRenderer.material;
         clipVaiExplodir = SoundManager.Instance.GetSFXClip(28);
+        defaultTempoPiscando = tempoPiscando;
     }
 
     private void Start()
@@ -123,7 +125,7 @@ public class Bomba : Explosivo
             yield return new WaitForSeconds(espera);
 
             // Only the second wait is subtracted, so blinking lasts roughly twice tempoPiscando;
-            // the field is consumed and stays spent for reuse.
+            // OnDisable restores the value for the next use.
             tempoPiscando -= espera;
             i++;
         }
@@ -138,6 +140,7 @@ public class Bomba : Explosivo
             timer = 0;
             jaExplodiu = false;
             piscando = false;
+            tempoPiscando = defaultTempoPiscando;
             somExplosao.Stop();
             meshRenderer.material = matOriginal;
         }

@@ -167,7 +167,9 @@ public class InimigoHUD : MonoBehaviour
 
     private void OnDisable()
     {
-        // A pooled bubble turned off mid-dialog is cleaned up so no Invoke is left running.
+        // A hidden bubble stops following its enemy, and one turned off mid-dialog is cleaned up
+        // so no Invoke is left running.
+        atualizarPosicao = false;
         if (mostrandoDialogo) InterromperDialogo(true);
     }
 

@@ -166,7 +166,8 @@ public class InimigoManager : MonoBehaviourPunCallbacks, IPunObservable
         if (PhotonNetwork.IsMasterClient)
         {
             // Only the master client drives the spawn timer; other clients learn of enemies
-            // through AddInimigoSpawnado.
+            // through AddInimigoSpawnado. A spawn still pending from the last round is dropped.
+            CancelInvoke("Spawnar");
             Invoke("Spawnar", tempoSpawnRound);
         }
     }
@@ -515,9 +516,10 @@ public class InimigoManager : MonoBehaviourPunCallbacks, IPunObservable
         }
 
         // Rows are sized from inimigosSpawnados but filled from vidaInimigosSpawnados, skipping
-        // null entries, so unfilled trailing rows keep ID 0 and position zero.
+        // null entries, so unfilled trailing rows keep ID -1, which no enemy has: clients skip them.
         correctData = new float[inimigosSpawnados.Count, 4];
         correctIDs = new int[inimigosSpawnados.Count];
+        Array.Fill(correctIDs, -1);
 
         int i = 0;
 

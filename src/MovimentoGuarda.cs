@@ -29,8 +29,8 @@ public class MovimentoGuarda : MovimentoInimigo, IPunObservable
     private int idPosicionamentoAtual = -1;
     
     /// <summary>
-    /// Agent speed read in OnEnable after the base class has applied the wave speed, so every later
-    /// SetVelocidade call scales from that value.
+    /// Agent speed read in OnEnable after the base class has applied the wave speed, without
+    /// velocidadeMult (which SetVelocidade applies), so every later SetVelocidade call scales from it.
     /// </summary>
     private float velocidadePadrao;
     
@@ -185,8 +185,8 @@ public class MovimentoGuarda : MovimentoInimigo, IPunObservable
 
         if (inimigoMorto)
         {
-            // A dead guard frees its post so other guards can take it.
-            if (idPosicionamentoAtual != -1)
+            // A dead guard frees the post it holds so other guards can take it.
+            if (idPosicionamentoAtual != -1 && estado == Estados.EmPosicao)
             {
                 InimigoManager.Instance.posicionamentos[idPosicionamentoAtual].ocupado = false;
             }
@@ -207,7 +207,7 @@ public class MovimentoGuarda : MovimentoInimigo, IPunObservable
 
         base.OnEnable();
         // Must come after base.OnEnable, which sets the agent speed for this wave.
-        velocidadePadrao = nav.speed;
+        velocidadePadrao = nav.speed / velocidadeMult;
         SetVelocidade(velocidadePadrao * velPosicionandoMult, false);
     }
 

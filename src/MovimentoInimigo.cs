@@ -131,7 +131,7 @@ public class MovimentoInimigo : MonoBehaviour
             if (sqrMagUltPos <= 1.5f && sqrMagUltPosDest >= 10f)
             {
                 Transform spawn = InimigoManager.Instance.GetRandomSpawn();
-                transform.position = spawn.position;
+                nav.Warp(spawn.position);
                 transform.rotation = spawn.rotation;
             }
 
@@ -237,8 +237,8 @@ public class MovimentoInimigo : MonoBehaviour
 
         yield return new WaitForSeconds(tempo);
         // SetVelocidade recomputes acceleration and turn rate from speed, which also undoes the
-        // additions made above.
-        SetVelocidade(velocidadeAnt);
+        // additions made above; it takes the speed before velocidadeMult.
+        SetVelocidade(velocidadeAnt / velocidadeMult);
 
         Destroy(efeitoInstancia);
         efeitoMultiplicador = false;
@@ -362,6 +362,7 @@ public class MovimentoInimigo : MonoBehaviour
             {
                 Destroy(efeitoInstancia);   // Garante que efeito velocidade sera deletado se inimigo morrer com o efeito ativo    
             }
+            efeitoMultiplicador = false;
         }
     }
 

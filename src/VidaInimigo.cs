@@ -358,6 +358,7 @@ public class VidaInimigo : MonoBehaviour
             {
                 Destroy(efeitoInstancia);
             }
+            efeitoDanoTempo = false;
         }
         
         if(PhotonNetwork.OfflineMode == true) {

@@ -260,24 +260,53 @@ public class OnlineTests : TesteJogo {
         Comando("remoto Ana playerReadySpawn=true");
     }
 
-    // At the serialization rate the master's InimigoManager writes the enemies' grid (SendMap) and their ids to the server.
+    // At the serialization rate the master's InimigoManager writes the enemies' grid (SendMap) and their ids to the server;
+    // the row of an enemy destroyed without dying (as DestroyAll does at the end) carries no enemy's id.
     [Fact]
     public void NaPartidaOnlineOServidorRecebeAsPosicoesDosInimigos() {
         PartidaComAna(false);
-        EngineHost.RunSeconds(4);
+        EngineHost.RunSeconds(5);
         PhotonView vista = InimigoManager.Instance.GetComponent<PhotonView>();
-        StandInServer.Serialized.Remove(vista);
-        for (int i = 0; i < 6 && !StandInServer.Serialized.ContainsKey(vista); i++) EngineHost.RunFrame();
+        for (int vez = 0; vez < 2; vez++) {
+            StandInServer.Serialized.Remove(vista);
+            for (int i = 0; i < 6 && !StandInServer.Serialized.ContainsKey(vista); i++) EngineHost.RunFrame();
 
-        float[,] grid = SendMap.Deserialize<float[,]>((byte[])StandInServer.Serialized[vista][0]);
-        int[] ids = (int[])StandInServer.Serialized[vista][1];
-        VidaInimigo[] inimigos = Object.FindObjectsOfType<VidaInimigo>();
-        Assert.NotEmpty(inimigos);
-        Assert.Equal(inimigos.Length, ids.Length);
-        for (int i = 0; i < ids.Length; i++) {
-            Transform t = inimigos.Single(v => v.ID == ids[i]).transform;
-            Assert.Equal(t.position, new Vector3(grid[i, 0], grid[i, 1], grid[i, 2]));
+            float[,] grid = SendMap.Deserialize<float[,]>((byte[])StandInServer.Serialized[vista][0]);
+            int[] ids = (int[])StandInServer.Serialized[vista][1];
+            VidaInimigo[] inimigos = Object.FindObjectsOfType<VidaInimigo>();
+            Assert.True(inimigos.Length > 1);
+            Assert.Equal(inimigos.Length + vez, ids.Length);
+            for (int i = 0; i < ids.Length; i++) {
+                VidaInimigo v = inimigos.SingleOrDefault(e => e.ID == ids[i]);
+                if (v != null) Assert.Equal(v.transform.position, new Vector3(grid[i, 0], grid[i, 1], grid[i, 2]));
+                else Assert.Equal((1, ids.Length - 1), (vez, i));
+            }
+            Object.Destroy(inimigos.Last().gameObject);
+            EngineHost.RunFrame();
         }
+    }
+
+    // Online a revived enemy's bubble follows it while shown; reused from the pool once hidden, it stays where it is put.
+    [Fact]
+    public void BalaoDoInimigoRevividoSoOSegueEnquantoAparece() {
+        PartidaComAna(false);
+        EngineHost.RunSeconds(4);
+        VidaInimigo inimigo = Object.FindObjectsOfType<VidaInimigo>().First();
+        InimigoManager.Instance.PoolInimigoHUD.TryGetNextObject(inimigo.transform.position, Quaternion.identity, out GameObject balao);
+        var hud = balao.GetComponent<InimigoHUD>();
+        Random.InitState(2);
+        hud.SetFalaRevivido(inimigo.transform, inimigo.inimigoHUDOffset);
+        Assert.NotEmpty(hud.textoDialogo.text);
+        EngineHost.RunSeconds(3);
+        Assert.False(balao.activeSelf);
+
+        InimigoManager.Instance.PoolInimigoHUD.TryGetNextObject(new Vector3(50, 0, 50), Quaternion.identity, out GameObject outro);
+        Assert.Same(balao, outro);
+        Random.InitState(2);
+        hud.SetFalaVitoria();
+        Assert.NotEmpty(hud.textoDialogo.text);
+        EngineHost.RunFrame();
+        Assert.Equal(new Vector3(50, 0, 50), balao.transform.position);
     }
 
     // A guest's InimigoManager reads the grid the server holds for the master's view and moves its enemies there.

@@ -203,7 +203,8 @@ public class PartidaTests : TestePartida {
     }
 
     // Round 1 spawns its enemies at the spawn points, one at a time, and they chase the player; when every enemy of the
-    // round is dead, round 2 starts with its banner, bigger numbers and, midway through the banner, 200 points to everyone.
+    // round is dead, round 2 starts with its banner, bigger numbers and, midway through the banner, 200 points to everyone;
+    // its spawns wait their start time, though round 1's last one had another pending.
     [Fact]
     public void Round1SpawnaSeusInimigosEAoMorreremTodosORound2ComecaCom200Pontos() {
         CarregarMapa(0);
@@ -224,8 +225,43 @@ public class PartidaTests : TestePartida {
         Assert.Equal("2", GameObject.Find("Round").GetComponent<Text>().text);
         Assert.Equal(7, RoundManager.Instance.TotalInimigos);
         int pontos = Score.Instance.PontosAcumulados;
-        EngineHost.RunSeconds(4.2f);
+        EngineHost.RunSeconds(2);
+        Assert.DoesNotContain(Object.FindObjectsOfType<VidaInimigo>(), v => !v.estaMorto);
+        EngineHost.RunSeconds(2.2f);
         Assert.Equal(pontos + 200, Score.Instance.PontosAcumulados);
+    }
+
+    // An enemy back from its pool takes the ice's slowdown and the fire's burn again though it died under both, and its
+    // speed multiplier counts once, at its spawn (the guard's) and when the slowdown ends.
+    [Fact]
+    public void InimigoReusadoSenteGeloEFogoDeNovoEOMultiplicadorDeVelocidadeContaUmaVez() {
+        CarregarMapa(0);
+        jogador.GetComponent<VidaJogador>().invencivel = true;
+        var efeito = new GameObject("Efeito");
+        Random.InitState(3);
+        VidaInimigo guarda = Inimigo("PombaGigante", new Vector3(0, 0, 12));
+        var mov = guarda.GetComponent<MovimentoGuarda>();
+        var agente = guarda.GetComponent<UnityEngine.AI.NavMeshAgent>();
+        float velocidade = agente.speed;
+        mov.SetMultiplicadorTemporario(0.5f, 5, efeito);
+        guarda.LevarDanoPorTempo(0, 10, 5, 5, efeito, 1);
+        EngineHost.RunSeconds(0.5f);
+        guarda.LevarDano(9999, 1);
+        EngineHost.RunSeconds(1);
+
+        mov.velocidadeMult = 2;
+        Random.InitState(3);
+        Assert.Same(guarda, Inimigo("PombaGigante", new Vector3(0, 0, 12)));
+        EngineHost.RunFrame();
+        Assert.Equal(velocidade * 2, agente.speed, 3);
+        mov.SetMultiplicadorTemporario(0.5f, 1, efeito);
+        guarda.LevarDanoPorTempo(0, 10, 2, 1, efeito, 1);
+        int vida = guarda.vidaAtual;
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal(velocidade, agente.speed, 3);
+        EngineHost.RunSeconds(0.6f);
+        Assert.Equal(velocidade * 2, agente.speed, 3);
+        Assert.Equal(vida - 20, guarda.vidaAtual);
     }
 
     // RoundManager's numbers grow with the round (round 5 here, then the offline cap of 24 at once), and InimigoManager's
@@ -387,6 +423,22 @@ public class PartidaTests : TestePartida {
         Assert.Same(primeiro, Object.FindObjectsOfType<Dinheiro>().Single());
         EngineHost.RunSeconds(5.3f);
         Assert.False(primeiro.meshRenderer.enabled);
+    }
+
+    // A bomb kept for reuse blinks its whole time again: touching the ground takes it to its 2 s of blinking, as at first.
+    [Fact]
+    public void BombaReusadaPiscaOMesmoTempoAntesDeExplodir() {
+        CarregarMapa(0);
+        var bomba = Object.Instantiate(Resources.Load<GameObject>("BombaPomba"), jogador.transform.position + new Vector3(20, 0, 0),
+            Quaternion.identity).GetComponent<Bomba>();
+        (bomba.explodirAoColidir, bomba.autoDestruicao, bomba.desabilitarAoExplodir) = (false, false, true);
+        for (int uso = 0; uso < 2; uso++) {
+            bomba.gameObject.SetActive(true);
+            EngineHost.RunSeconds(1.5f);
+            Assert.True(bomba.gameObject.activeSelf);
+            EngineHost.RunSeconds(1);
+            Assert.False(bomba.gameObject.activeSelf);
+        }
     }
 
     // The first match opens on the tutorial guide, with time stopped, and later ones don't; the pause stops time and Cancel

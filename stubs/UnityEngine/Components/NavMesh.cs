@@ -21,6 +21,12 @@ namespace UnityEngine.AI {
             return true;
         }
 
+        // Teleports the agent to that point.
+        public bool Warp(Vector3 newPosition) {
+            transform.position = newPosition;
+            return true;
+        }
+
         void Update() {
             velocity = Vector3.zero;
             float dt = Time.deltaTime;
