@@ -24,6 +24,7 @@ public class DialogoManager : MonoBehaviour
     private int indexSentenca;
     private List<Sentenca> sentencas;
     private Coroutine coroutine; // Referencia de dialogo atual
+    private Tween popOut;
     private bool iniciado;
 
     void Start()
@@ -83,8 +84,9 @@ public class DialogoManager : MonoBehaviour
             textoDialogo.text = sentencas[ indexSentenca ].texto;
             // Mostrar balão workaround para DOScale não fechar ablão
             balaoDialogo.transform.localScale = scaleDesabilitado;
-            // Scale is reset to zero before activation so the pop-in always grows from nothing,
-            // even if a pop-out tween was cut short.
+            // Scale is reset to zero before activation so the pop-in always grows from nothing; a
+            // pop-out still running is killed so its end does not hide this sentence.
+            popOut?.Kill();
             balaoDialogo.SetActive( true );
             // Aplicar Pop In
             balaoDialogo.transform.DOScale( 1f, 0.2f ).SetEase( curvaPopIn );
@@ -96,15 +98,13 @@ public class DialogoManager : MonoBehaviour
             {
                 // The bubble is deactivated only when the 0.2 s shrink ends, so it stays visible
                 // during the animation.
-                balaoDialogo.transform.DOScale( 0f, 0.2f ).OnComplete( () =>
+                popOut = balaoDialogo.transform.DOScale( 0f, 0.2f ).OnComplete( () =>
                 {
                     // Quando finaliza animacao de Pop Out desativar balao
                     balaoDialogo.SetActive( false );
                 } );
                 textoDialogo.text = "";
                 
-                // If pausa is shorter than 0.2 s, the next pop-in may start before the pop-out
-                // callback runs and hides the bubble.
                 yield return new WaitForSeconds( sentencas[ indexSentenca ].pausa );
             }
 
@@ -185,9 +185,8 @@ public class DialogoManager : MonoBehaviour
 
     private void SetLocalizedDialog( string content )
     {
-        // Splitting on '\n' only: with CRLF files each line keeps its '\r', which float.Parse
-        // accepts as trailing white space.
-        string[] lines = content.Split('\n');
+        // Carriage returns are dropped first, so CRLF files split into the same lines.
+        string[] lines = content.Replace("\r", "").Split('\n');
 
         // Separa cada linha de acordo com separador, criando nova sentença
         Sentenca sentenca;

@@ -136,17 +136,17 @@ public class Idioma : MonoBehaviour
         // Replaced wholesale on each load so keys from a previous language never linger.
         idiomaSelecionado = new Dictionary<string, string>(StringComparer.InvariantCulture);
 
-        // Splitting on '\n' alone leaves a trailing '\r' on each value when the file has Windows
-        // line endings.
-        string[] lines = content.Split('\n');
+        // Carriage returns are dropped first, so files with Windows line endings split into the
+        // same lines and values.
+        string[] lines = content.Replace("\r", "").Split('\n');
         foreach (string line in lines)
         {
             if (!string.IsNullOrEmpty(line))
             {
-                // Each line is "key;value". Any semicolon after the first cuts off the rest of the
-                // value, a line with no semicolon throws on partes[1], and a duplicate key throws
+                // Each line is "key;value"; the value runs to the end of the line, semicolons
+                // included. A line with no semicolon throws on partes[1], and a duplicate key throws
                 // on Add.
-                string[] partes = line.Split(';');
+                string[] partes = line.Split(new[] { ';' }, 2);
                 idiomaSelecionado.Add(partes[0], partes[1]);
             }
         }

@@ -75,8 +75,8 @@ public class InventarioRunas : MonoBehaviour
 
     /// <summary>
     /// Loads the saved inventory and the three equipped slots. A saved rune with ID 7 is refunded
-    /// once for 2000 coins instead of being shown. Runes missing from the database are left in the
-    /// data but get no slot.
+    /// once for 2000 coins instead of being shown. Runes missing from the database are dropped,
+    /// from the inventory and from the equipped slots.
     /// </summary>
     void Start()
     {
@@ -84,8 +84,8 @@ public class InventarioRunas : MonoBehaviour
         //Criar slots no inventario
         RunaSlot slot;
         int runaRemovida = -1;
-        // slots is filled only for runes found in the database, so an entry missing from the
-        // database leaves slots and inventario at different indices.
+        // An entry missing from the database gets no slot and is removed at once, so slots and
+        // inventario keep the same indices.
         for (int i = 0; i < inventario.Count; i++)
         {
             //Verifica se o jogador ja esta com a runa "Precificado"
@@ -100,6 +100,10 @@ public class InventarioRunas : MonoBehaviour
                 slot = Instantiate(inventarioSlot, slotPanel.transform);
                 slot.SetRunaData(inventario[i]);
                 slots.Add(slot);
+            }
+            else
+            {
+                inventario.RemoveAt(i--);
             }
         }
 
@@ -137,6 +141,10 @@ public class InventarioRunas : MonoBehaviour
                 slotsSelecao[i].SetRuna(runasSelecionadas[i],i);
                 slotsSelecaoLore[i].SetRuna(runasSelecionadas[i],i);
             }    
+            else
+            {
+                runasSelecionadas[i] = new Runa();
+            }
         }
 
         // The refunded rune's slot becomes an empty Runa, keeping the list at three entries.

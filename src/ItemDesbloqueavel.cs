@@ -92,11 +92,8 @@ public abstract class ItemDesbloqueavel : Item
 
     protected override void OnEnable ()
     {
-        base.OnEnable ();
-
-        // The saved state is read only on the first enable, after base.OnEnable has already
-        // refreshed the UI with the old value; an item marked unlocked in the inspector is never
-        // overwritten by the save.
+        // The saved state is read only on the first enable, before base.OnEnable refreshes the UI
+        // with it; an item marked unlocked in the inspector is never overwritten by the save.
         if (primeiroOnEnable)
         {
             if (!desbloqueado)
@@ -105,6 +102,8 @@ public abstract class ItemDesbloqueavel : Item
             }
             primeiroOnEnable = false;
         }
+
+        base.OnEnable ();
     }
 
     /// <summary>

@@ -125,7 +125,10 @@ public class Leaderboard : MonoBehaviour
         }
         else if(!atualizado && inicializado)
         {
-            StartCoroutine(ShowEntries());
+            if (gameObject.activeInHierarchy)
+            {
+                StartCoroutine(ShowEntries());
+            }
             msgErro.SetActive(false);
             msgCarregando.SetActive(false);
         }

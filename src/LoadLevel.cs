@@ -34,6 +34,12 @@ public class LoadLevel : MonoBehaviour
     /// <param name="level">Level a ser carregado</param>
     public void CarregarLevel(string level)
     {
+        // Se asyncload em processo, não chamar de novo
+        if(asyncLoad != null)
+        {
+            return;
+        }
+
         imagemCarregando.SetActive(true);
 
         StartCoroutine(CarregarLevelAsync(level));

@@ -137,16 +137,18 @@ public class MenuPrincipal : MonoBehaviour
 
     public void Jogar()
     {
-        // Offline mode is set before anything else so Photon calls below act in the chosen mode.
+        // Offline mode is set before anything else so Photon calls below act in the chosen mode;
+        // while still connected online it is refused, and set again after the disconnect below.
         PhotonNetwork.OfflineMode = !multiplayer;
 
         if (!multiplayer)
         {
             // Verificar se estava em sessão online ainda
-            if(PhotonNetwork.InRoom)
+            if(!PhotonNetwork.OfflineMode)
             {
                 PhotonNetwork.AutomaticallySyncScene = false;
                 PhotonNetwork.Disconnect();
+                PhotonNetwork.OfflineMode = true;
             }
 
             selecaoPersonagem.FecharSelecaoPersonagem(false);

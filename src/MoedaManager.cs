@@ -12,6 +12,7 @@ public class MoedaManager : MonoBehaviour
     public int saldoPartida;
 
     private int coinsAux;
+    private int coinsAuxPartida;
     private bool refreshing;
     private bool refreshingMatch;
     private float t;
@@ -72,11 +73,11 @@ public class MoedaManager : MonoBehaviour
         }
         else if (refreshingMatch)
         {
-            coinsAux = Mathf.RoundToInt(Mathf.Lerp(coinsAux, saldoPartida, t));
-            txtSaldoPartida.text = coinsAux.ToString();
+            coinsAuxPartida = Mathf.RoundToInt(Mathf.Lerp(coinsAuxPartida, saldoPartida, t));
+            txtSaldoPartida.text = coinsAuxPartida.ToString();
             t += 2f * Time.unscaledDeltaTime;
 
-            if (coinsAux == saldoPartida)
+            if (coinsAuxPartida == saldoPartida)
             {
                 refreshingMatch = false;
             }

@@ -25,7 +25,7 @@ public class MultiImageButton : Button
                 break;
             case SelectionState.Selected:
             default:
-                tintColor = colors.pressedColor;
+                tintColor = colors.selectedColor;
                 break;
         }
 

@@ -510,9 +510,8 @@ public class Opcoes : MonoBehaviour
     {
         AntiAliasingQuality = value;
 
-        // The stored index is passed unchanged as the MSAA sample count, so the dropdown order
-        // defines the samples.
-        QualitySettings.antiAliasing = AntiAliasingQuality;
+        // Dropdown index 0, 1, 2, 3 (Off, 2x, 4x, 8x) gives 0, 2, 4, 8 MSAA samples.
+        QualitySettings.antiAliasing = AntiAliasingQuality == 0 ? 0 : 1 << AntiAliasingQuality;
 
         OnPostProcessApplied?.Invoke();
     }

@@ -115,6 +115,8 @@ public class SkinSelection : MonoBehaviour
             playerSkins.Add(new Skin(selectedSlot.Skin));
             // Equip the skin
             EquipSkin(selectedSlot.Skin);
+            // Set here, since reselecting a slot that is still selected runs no OnSelect.
+            equippedSlots[selectedSlot.Character] = selectedSlot;
 
             // Update the values in the save data
             SaveManager.Instance.SalvarSkins(playerSkins, false);
@@ -127,7 +129,8 @@ public class SkinSelection : MonoBehaviour
             // Changing this slot to owned
             selectedSlot.SetOwned(true);
             buttonBuyUI.PopOut();
-            // Reselecting the slot runs OnSelect again, now with owned true.
+            // Reselecting the slot runs OnSelect again, now with owned true, unless it is still
+            // selected.
             eventSystem.SetSelectedGameObject(selectedSlot.gameObject);
 
             foreach (SkinSlot slot in slots)

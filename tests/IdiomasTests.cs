@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -29,6 +30,24 @@ public class IdiomasTests : TestePartida {
             Falas(menu.dialogosCarregando[0], "LOADING_DICAS.en-US.csv");
             CarregarMapa(0);
             Falas(GameObject.Find("PombaFalante").GetComponent<DialogoManager>(), "DIALOGO_POMBA.en-US.csv");
+        }
+    }
+
+    // A language file and a dialog file saved with Windows line endings and a blank last line load as the plain ones.
+    [Fact]
+    public void ArquivosComFinaisDeLinhaDoWindowsCarregam() {
+        string[] arquivos = { "Strings.en-US.csv", "LOADING_DICAS.en-US.csv" };
+        arquivos = arquivos.Select(a => Path.Combine(Application.streamingAssetsPath, a)).ToArray();
+        string[] originais = arquivos.Select(File.ReadAllText).ToArray();
+        try {
+            for (int i = 0; i < arquivos.Length; i++) File.WriteAllText(arquivos[i], originais[i].Replace("\n", "\r\n") + "\r\n");
+            MenuPrincipal menu = CarregarMenu();
+            menu.carregandoDisplay.SetActive(true);
+            EngineHost.RunFrames(2);
+            Assert.Equal("Play", Rotulo("MENU_JOGAR").text);
+            Assert.StartsWith("Tip:", menu.dialogosCarregando[0].textoDialogo.text);
+        } finally {
+            for (int i = 0; i < arquivos.Length; i++) File.WriteAllText(arquivos[i], originais[i]);
         }
     }
 }

@@ -89,6 +89,7 @@ public class LojaTests : TesteJogo {
         MenuPrincipal menu = CarregarMenu();
         SelecaoPersonagem selecao = menu.selecaoPersonagem;
         LojaRunas loja = UnityEngine.Object.FindObjectOfType<LojaRunas>();
+        Assert.False(selecao.personagens[2].precoDisplay.activeSelf);
         Clicar("Jogar");
         Clicar("PersonagemProximo");
 
@@ -213,19 +214,26 @@ public class LojaTests : TesteJogo {
         Assert.Equal(new[] { 0, 3 }, save.inventario.Select(r => r.Runa.ID));
     }
 
+    // The retired rune, still in the save after its refund, is dropped from the inventory and the equipped slots.
     [Fact]
     public void RunaAposentadaReembolsadaUmaVez() {
+        Runa aposentada = new Runa(7, 2000, 0, false, new[] { -1 }, "RunaPrecificado");
         SaveAnterior(s => {
             s.SalvarMoedas(100, false);
-            s.SalvarInventario(new List<RunaData> { new RunaData(new Runa(7, 2000, 0, false, new[] { -1 }, "RunaPrecificado")) }, false);
+            s.SalvarInventario(new List<RunaData> { new RunaData(aposentada), new RunaData(new Runa(3, 400, 1, false, new[] { -1 }, "RunaPontos")) }, false);
+            s.SalvarRunasSelecionadas(new List<Runa> { aposentada, new Runa(), new Runa() }, false);
         });
         CarregarMenu();
         Assert.Equal(2100, MoedaManager.Instance.saldoJogador);
-        Assert.Empty(InventarioRunas.Instance.slotPanel.GetComponentsInChildren<RunaSlot>(true));
+        Assert.Single(InventarioRunas.Instance.slotPanel.GetComponentsInChildren<RunaSlot>(true));
 
         EngineHost.ResetWorld();
         CarregarMenu();
         Assert.Equal(2100, MoedaManager.Instance.saldoJogador);
+        Assert.Equal(0, InventarioRunas.Instance.GetSlotVazioSelecao());
+        Clicar("Loja");
+        UnityEngine.Object.FindObjectOfType<LojaRunas>().slotPanel.GetComponentsInChildren<RunaLojaSlot>()[3].button.onClick.Invoke();
+        Assert.Equal("<size=16>x </size>2", InventarioRunas.Instance.slotPanel.GetComponentsInChildren<RunaSlot>(true).Single().textTotal.text);
     }
 
     [Fact]

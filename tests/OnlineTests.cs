@@ -48,6 +48,20 @@ public class OnlineTests : TesteJogo {
         Assert.True(lobby.loreTab.isOn);
     }
 
+    // Single player chosen after leaving an online room, still connected: the client disconnects and the match runs offline.
+    [Fact]
+    public void JogarSozinhoDepoisDeUmaSalaOnlineJogaOffline() {
+        Conectar();
+        Clicar("LobbySalaPrivada");
+        Clicar("LobbyCancelar");
+        Clicar("Jogar");
+        Clicar("PersonagemConfirmar");
+        Clicar("MapaConfirmar");
+        Assert.True(PhotonNetwork.OfflineMode);
+        EngineHost.RunSeconds(1);
+        Assert.Single(GameObject.FindGameObjectsWithTag("Player"));
+    }
+
     [Fact]
     public void QuedaNaConexaoMostraOErroComACausaEONomeSteam() {
         CarregarMenu();

@@ -34,7 +34,7 @@ public class OpcoesTests : TesteJogo {
         Assert.Equal((1600, 900, false), (Screen.width, Screen.height, Screen.fullScreen));
         Assert.Equal((2, 1, ShadowQuality.All, ShadowResolution.High), (QualitySettings.GetQualityLevel(), QualitySettings.masterTextureLimit,
             QualitySettings.shadows, QualitySettings.shadowResolution));
-        Assert.Equal(2, QualitySettings.antiAliasing);
+        Assert.Equal(4, QualitySettings.antiAliasing);
         var camada = Camera.main.GetComponent<PostProcessLayer>();
         Assert.Equal(PostProcessLayer.Antialiasing.TemporalAntialiasing, camada.antialiasingMode);
         PostProcessProfile perfil = Camera.main.GetComponent<PostProcessOptions>().volume.profile;
