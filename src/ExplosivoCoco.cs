@@ -1,3 +1,4 @@
+using Photon.Pun;
 using UnityEngine;
 using static Utils;
 
@@ -22,7 +23,8 @@ public class ExplosivoCoco : Explosivo
         base.AplicarEfeito(colisores);
         foreach (Collider c in colisores)
         {
-            if (c.CompareTag("Player"))
+            // Only the local player's own screen is dirtied; a remote player caught leaves it clean.
+            if (c.CompareTag("Player") && c.GetComponentInParent<PhotonView>().IsMine)
             {
                 SujarTela();
                 // Return after the first match so the screen is dirtied only once per blast.

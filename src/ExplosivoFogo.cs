@@ -2,7 +2,8 @@ using UnityEngine;
 using static Utils;
 
 /// <summary>
-/// Burning explosion; it has no owner check, so every client applies the damage over time.
+/// Burning explosion; it has no owner check of its own: every client shows the burn, and the
+/// targets' LevarDanoPorTempo deals the damage only on the owner's client.
 /// </summary>
 public class ExplosivoFogo : Explosivo
 {

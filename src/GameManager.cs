@@ -679,8 +679,8 @@ public class GameManager : MonoBehaviourPunCallbacks, IOnEventCallback
 
     private void OnDestroy()
     {
-        // Online, player objects are left alone here; the master client clears networked objects
-        // through DestroyAll.
+        // Offline, the players go with the scene; online they are kept across loads (VidaJogador),
+        // so they are destroyed here.
         if (PhotonNetwork.OfflineMode)
             return;
 

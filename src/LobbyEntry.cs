@@ -38,7 +38,7 @@ public class LobbyEntry : MonoBehaviour
     GameObject charInstance;
     Camera mainCamera;
 
-    Material materialDefault;
+    Material[] materialDefault;
 
     int actorNumber = -1;
     int lastCharacter = -1;
@@ -137,17 +137,17 @@ public class LobbyEntry : MonoBehaviour
 
             var renderers = charInstance.GetComponentsInChildren<SkinnedMeshRenderer>();
 
-            // The first renderer's material is captured after each new instance so the not-ready
+            // Each renderer's material is captured after each new instance so the not-ready
             // material can be swapped back later.
             if (materialDefault == null)
             {
-                materialDefault = renderers[0].material;
+                materialDefault = System.Array.ConvertAll(renderers, r => r.material);
             }
 
-            if (onLobby && renderers[0].material != materialDefault)
+            if (onLobby && renderers[0].material != materialDefault[0])
             {
-                foreach (var renderer in renderers)
-                    renderer.material = materialDefault;
+                for (int i = 0; i < renderers.Length; i++)
+                    renderers[i].material = materialDefault[i];
             }
             else if(!onLobby && renderers[0].material != materialNotReady)
             {
@@ -232,7 +232,7 @@ public class LobbyEntry : MonoBehaviour
 
     public void ToggleButtonInvite(bool value)
     {
-        buttonInvite.gameObject.SetActive(false);
+        buttonInvite.gameObject.SetActive(value);
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Photon.Pun;
 using UnityEngine;
 using UnityEngine.UI;
@@ -103,19 +104,19 @@ public class ReviveCoop : MonoBehaviour
         {
             ReviverJogadorPUN();
         }
-        else
+        else if (vidaJogador.photonView.IsMine)
         {
-            // The RPC goes through the player's view so every client hides the bar and disables
-            // this zone.
+            // Only the downed player's owner sends it, so the revive runs once; the RPC goes
+            // through the player's view so every client hides the bar and disables this zone.
             vidaJogador.photonView.RPC(nameof(ReviverJogadorPUN), RpcTarget.All);
         }
     }
 
     public void ReviverJogadorPUN()
     {
-        // The achievement counts only for helpers, not for the revived player, except offline
-        // where one machine plays both.
-        if (GameManager.Instance.OfflineMode || vidaJogador.photonView.IsMine == false)
+        // The achievement counts only for the local helpers inside the zone, not for the revived
+        // player or bystanders, except offline where one machine plays both.
+        if (GameManager.Instance.OfflineMode || jogadoresDentro.Any(j => j.photonView.IsMine))
         {
             AchievementsManager.Instance.CheckReviveCoop();
         }

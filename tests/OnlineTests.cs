@@ -7,6 +7,7 @@ using Photon.Realtime;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -68,6 +69,10 @@ public class OnlineTests : TesteJogo {
         EngineHost.ResetWorld();
         // Cancel opens the character selection, which the lobby keeps open after connecting again.
         Lobby lobby = Conectar();
+        // Liz's lobby model has a second part with a material of its own.
+        var olhos = new GameObject("Olhos").AddComponent<SkinnedMeshRenderer>();
+        olhos.sharedMaterial = new Material { name = "Olhos" };
+        olhos.transform.SetParent(lobby.characters[1].transform);
         Clicar("LobbyCancelar");
         Clicar("LobbyConectar");
         Clicar("LobbyPartidaRapida");
@@ -86,6 +91,11 @@ public class OnlineTests : TesteJogo {
         Assert.Equal("RunaVida", ana.runeSlots[0].sprite.name);
         Assert.Same(ana.emptyRuneSprite, ana.runeSlots[1].sprite);
         Assert.Equal("Liz_Shadow", ana.pivot.GetComponentInChildren<SkinnedMeshRenderer>().material.mainTexture.name);
+
+        // Not ready, then ready again: each part of the model gets its own material back.
+        Comando("remoto Ana onLobby=false");
+        Comando("remoto Ana onLobby=true");
+        Assert.Equal("Olhos", ana.pivot.GetComponentsInChildren<SkinnedMeshRenderer>()[1].material.name);
 
         // Picking another character in the lobby sends it, and the local entry follows.
         Clicar("PersonagemProximo");
@@ -258,6 +268,20 @@ public class OnlineTests : TesteJogo {
         else EngineHost.RunSeconds(10);
         Comando("instanciar Ana Liz");
         Comando("remoto Ana playerReadySpawn=true");
+    }
+
+    // A poop bomb bursting by the other player leaves the local screen clean; by the local player it dirties it.
+    [Fact]
+    public void CocoQueEstouraNoOutroJogadorNaoSujaATelaLocal() {
+        PartidaComAna(false);
+        Transform ana = GameManager.Instance.jogadores[1].transform;
+        ana.position += new Vector3(20, 0, 0);
+        Image suja = GameObject.FindGameObjectWithTag("VisaoSuja").GetComponent<Image>();
+        foreach (Transform alvo in new[] { ana, GameManager.Instance.jogadores[0].transform }) {
+            EngineHost.RunFrame();
+            Object.Instantiate(Resources.Load<GameObject>("CocoBomba"), alvo.position, Quaternion.identity).GetComponent<ExplosivoCoco>().Explodir();
+            Assert.Equal(alvo == ana ? 0 : 1, suja.color.a);
+        }
     }
 
     // At the serialization rate the master's InimigoManager writes the enemies' grid (SendMap) and their ids to the server.
