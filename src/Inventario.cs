@@ -151,7 +151,11 @@ public class Inventario : MonoBehaviour
     {
         if (substituir)
         {
-            Destroy(armasObj[slot]);
+            // Online the replaced weapon leaves every client and the room's buffer.
+            if (PhotonNetwork.OfflineMode)
+                Destroy(armasObj[slot]);
+            else
+                PhotonNetwork.Destroy(armasObj[slot]);
         }
         if (PhotonNetwork.OfflineMode)
         {

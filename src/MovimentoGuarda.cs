@@ -185,11 +185,13 @@ public class MovimentoGuarda : MovimentoInimigo, IPunObservable
 
         if (inimigoMorto)
         {
-            // A dead guard frees the post it holds so other guards can take it.
+            // A dead guard frees the post it holds so other guards can take it, and no longer
+            // counts among the giant pigeons left.
             if (idPosicionamentoAtual != -1 && estado == Estados.EmPosicao)
             {
                 InimigoManager.Instance.posicionamentos[idPosicionamentoAtual].ocupado = false;
             }
+            InimigoManager.Instance.nPombasGigante--;
             estado = Estados.Inativo;
         }
     }

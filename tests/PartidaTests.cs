@@ -232,13 +232,14 @@ public class PartidaTests : TestePartida {
     }
 
     // An enemy back from its pool takes the ice's slowdown and the fire's burn again though it died under both, and its
-    // speed multiplier counts once, at its spawn (the guard's) and when the slowdown ends.
+    // speed multiplier counts once, at its spawn (the guard's) and when the slowdown ends; a dead guard no longer counts.
     [Fact]
     public void InimigoReusadoSenteGeloEFogoDeNovoEOMultiplicadorDeVelocidadeContaUmaVez() {
         CarregarMapa(0);
         jogador.GetComponent<VidaJogador>().invencivel = true;
         var efeito = new GameObject("Efeito");
         Random.InitState(3);
+        int guardas = InimigoManager.Instance.nPombasGigante;
         VidaInimigo guarda = Inimigo("PombaGigante", new Vector3(0, 0, 12));
         var mov = guarda.GetComponent<MovimentoGuarda>();
         var agente = guarda.GetComponent<UnityEngine.AI.NavMeshAgent>();
@@ -248,6 +249,7 @@ public class PartidaTests : TestePartida {
         EngineHost.RunSeconds(0.5f);
         guarda.LevarDano(9999, 1);
         EngineHost.RunSeconds(1);
+        Assert.Equal(guardas, InimigoManager.Instance.nPombasGigante);
 
         mov.velocidadeMult = 2;
         Random.InitState(3);

@@ -248,6 +248,12 @@ namespace Photon.Pun {
             return go;
         }
 
+        // A networked object leaves every client, and the room's buffer with it.
+        public static void Destroy(GameObject go) {
+            instanciados.Remove(go);
+            UnityEngine.Object.Destroy(go);
+        }
+
         public static void DestroyAll() {
             foreach (GameObject go in instanciados) if (go) UnityEngine.Object.Destroy(go);
             instanciados.Clear();
