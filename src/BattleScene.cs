@@ -270,8 +270,7 @@ public class BattleScene : MonoBehaviour
 		playerInventory = player.GetComponent<Inventario>();
 		foreach (Arma arma in playerInventory.GetArmasInventario())
 		{
-			if (arma != null && arma.GetType() == typeof(ArmaArremesso) && 
-			    arma.NOME_KEY.Contains("PIPOCA"))
+			if (IsPopcorn(arma))
 			{
 				nPopcorns += arma.municaoAtual;
 			}
@@ -451,6 +450,12 @@ public class BattleScene : MonoBehaviour
         ExitBattle(Idioma.Instance.GetText("BATTLE_FAINT_PLAYER_MSG"), aditionalSeq: seqPlayerFaint);
     }
 
+	// The popcorn throwable, whose ammo the battle counts and spends.
+	static bool IsPopcorn(Arma arma)
+	{
+		return arma != null && arma.GetType() == typeof(ArmaArremesso) && arma.NOME_KEY.Contains("PIPOCA");
+	}
+
 	void ThrowPopcorn()
 	{
         if (nPopcorns <= 0)
@@ -463,8 +468,7 @@ public class BattleScene : MonoBehaviour
 		// The thrown popcorn leaves the inventory too, so the next battle counts it no more.
 		foreach (Arma arma in playerInventory.GetArmasInventario())
 		{
-			if (arma != null && arma.GetType() == typeof(ArmaArremesso) &&
-			    arma.NOME_KEY.Contains("PIPOCA") && arma.municaoAtual > 0)
+			if (IsPopcorn(arma) && arma.municaoAtual > 0)
 			{
 				arma.municaoAtual--;
 				if (arma == playerInventory.CurrentWeapon)
