@@ -73,9 +73,9 @@ public class MovimentoJogador : MonoBehaviour
         if (photonView.IsMine)
         {
             // Needs an object tagged like "1_PlayerStats" in the scene, or this throws.
-            Transform traficoStats = GameObject.FindGameObjectWithTag(id + "_PlayerStats").transform;
+            Transform playerStats = GameObject.FindGameObjectWithTag(id + "_PlayerStats").transform;
 
-            txtInfoVelocidade = traficoStats.Find("Velocidade/VelocidadeText").GetComponent<Text>();
+            txtInfoVelocidade = playerStats.Find("Velocidade/VelocidadeText").GetComponent<Text>();
         }
     }
     void Start()
