@@ -300,7 +300,7 @@ public class MovimentoJogador : MonoBehaviour
     public void SetRotacaoControlada(bool rotacaoControlada) { this.rotacaoControlada = rotacaoControlada; }
     private void ToggleBlobShadow()
     {
-        sombraMobile.SetActive(Opcoes.Instance.ShadowQuality == 0);
+        sombraMobile.SetActive(Opcoes.Instance.ShadowQuality == ShadowsQualityType.Blob);
     }
     private void OnDestroy()
     {
