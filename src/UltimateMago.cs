@@ -60,15 +60,15 @@ public class UltimateMago : Ultimate
         // Positions are drawn once by the caster and sent in the RPC, so every client spawns the
         // spells at the same spots.
         posicoesMagia = new Vector3[totalMagias];
-        Vector3 posicaoBoss = vidaJogador.transform.position;
+        Vector3 posicaoJogador = vidaJogador.transform.position;
         for (var i=0;i< totalMagias; i++)
         {
             // Each spell lands within rangeMax of vidaJogador on X and Z, and in the top 3 units
             // below alturaMax.
             posicoesMagia[i] = new Vector3(
-                            Random.Range(posicaoBoss.x - rangeMax, posicaoBoss.x + rangeMax),
+                            Random.Range(posicaoJogador.x - rangeMax, posicaoJogador.x + rangeMax),
                             Random.Range(alturaMax-3, alturaMax),
-                            Random.Range(posicaoBoss.z - rangeMax, posicaoBoss.z + rangeMax));
+                            Random.Range(posicaoJogador.z - rangeMax, posicaoJogador.z + rangeMax));
         }
 
         if (Photon.Pun.PhotonNetwork.OfflineMode)
