@@ -53,11 +53,11 @@ public class UltimateMensageiro : Ultimate
         AtivarEfeitos(true);
         for (var i=0; i<totalBombas;i++)
         {
-            var ultimate = Instantiate(bombaUltimate, transform.position + offsetInstancia, Quaternion.identity);
+            var bomba = Instantiate(bombaUltimate, transform.position + offsetInstancia, Quaternion.identity);
             // Up is counted twice against a horizontal offset of at most 1 per axis, so bombs
             // leave steeply. For example, (1, 2, −0.5) is normalized before the force is applied.
             Vector3 direcao = transform.up + transform.up + new Vector3(direcoes[randomX[i]], 0f, direcoes[randomZ[i]]);
-            ultimate.GetComponent<Rigidbody>().AddForce(direcao.normalized * randomForce[i]);
+            bomba.GetComponent<Rigidbody>().AddForce(direcao.normalized * randomForce[i]);
 
             SoundManager.Instance.PlaySFXAt(46, transform.position, 1f,1f,0.1f, 1f, 1f);
             yield return new WaitForSeconds(delayLancamento);
