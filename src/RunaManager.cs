@@ -70,7 +70,7 @@ public class RunaManager : MonoBehaviour {
         for(int i = 0; i < this.runasSelecionadas.Count; i++) {
             if (this.runasSelecionadas[i].ID != -1 && this.runasSelecionadas[i].Permitido(idPersonagem)) {
                 if (this.runasSelecionadas[i].EfeitoAcumulavel || !JaUsou(this.runasSelecionadas[i], i)) {
-                    GameObject efeitoRuna = Instantiate(Resources.Load<GameObject>("Runas/" + this.runasSelecionadas[i].Referencia), transform);
+                    Instantiate(Resources.Load<GameObject>("Runas/" + this.runasSelecionadas[i].Referencia), transform);
 
                     ///// ANALYTICS /////
                     Analytics.CustomEvent("RunaUtilizada", new Dictionary<string, object> {
