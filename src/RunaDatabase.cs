@@ -12,8 +12,8 @@ public class RunaDatabase : MonoBehaviour {
 
     void Awake () {
         //Ler do Assets/Resources/Runas/Runas.json
-        TextAsset jsonPath = Resources.Load<TextAsset> ("Runas/Runas");
-        runaData = JsonMapper.ToObject (jsonPath.ToString ());
+        TextAsset jsonRunas = Resources.Load<TextAsset> ("Runas/Runas");
+        runaData = JsonMapper.ToObject (jsonRunas.ToString ());
         PopularLista ();
     }
 
