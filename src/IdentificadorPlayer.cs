@@ -56,7 +56,7 @@ public class IdentificadorPlayer : MonoBehaviour
         if (PhotonNetwork.OfflineMode) { return true; }
 
         // Ids -1 and -2 belong to the master client online.
-        if (idJogador == -2 || idJogador == -1)
+        if (idJogador == Score.TODOS || idJogador == Score.NINGUEM)
         {
             return PhotonNetwork.IsMasterClient;
         }
