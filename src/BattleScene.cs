@@ -200,7 +200,7 @@ public class BattleScene : MonoBehaviour
             dialogRoutine = StartCoroutine(WriteDialog(initialMsg, textBattleMsg));
         });
 
-        seqCenas.AppendInterval((float)initialMsg.Length * charInterval + 1.2f);
+        seqCenas.AppendInterval(initialMsg.Length * charInterval + 1.2f);
         
         // start turn
         hudPicoo.anchoredPosition = new Vector2(340f, hudPicoo.anchoredPosition.y);
@@ -308,7 +308,7 @@ public class BattleScene : MonoBehaviour
         dialogRoutine = StartCoroutine(WriteDialog(changeMsg, textBattleMsg));
 
         Sequence seqFalaTrocou = DOTween.Sequence();
-        seqFalaTrocou.AppendInterval((float)changeMsg.Length * charInterval + 1.2f);
+        seqFalaTrocou.AppendInterval(changeMsg.Length * charInterval + 1.2f);
         seqFalaTrocou.AppendCallback(() =>
         {
             textBattleMsg.gameObject.SetActive(false);
@@ -336,7 +336,7 @@ public class BattleScene : MonoBehaviour
         dialogRoutine = StartCoroutine(WriteDialog(attackMsg, textBattleMsg));
 
         Sequence seqAttack = DOTween.Sequence();
-        seqAttack.AppendInterval((float)attackMsg.Length * charInterval + 0.5f);
+        seqAttack.AppendInterval(attackMsg.Length * charInterval + 0.5f);
         seqAttack.AppendCallback(() => 
         {
             playerAnim.SetTrigger("attack");
@@ -376,7 +376,7 @@ public class BattleScene : MonoBehaviour
         dialogRoutine = StartCoroutine(WriteDialog(attackMsg, textBattleMsg));
 
         Sequence seqAttack = DOTween.Sequence();
-        seqAttack.AppendInterval((float)attackMsg.Length * charInterval + 0.5f);
+        seqAttack.AppendInterval(attackMsg.Length * charInterval + 0.5f);
         seqAttack.AppendCallback(() => 
         {
             picooAnim.SetTrigger("attack");
@@ -555,7 +555,7 @@ public class BattleScene : MonoBehaviour
                 StopCoroutine(dialogRoutine);
             dialogRoutine = StartCoroutine(WriteDialog(successMsg, textBattleMsg));
             Sequence seqFalaSucesso = DOTween.Sequence();
-            seqFalaSucesso.AppendInterval((float)successMsg.Length * charInterval + 1.2f);
+            seqFalaSucesso.AppendInterval(successMsg.Length * charInterval + 1.2f);
             seqFalaSucesso.AppendCallback(() =>
             {
                 ExitBattle(Idioma.Instance.GetText("BATTLE_UNLOCKED_MSG"), addMsgInterval: 3f);
@@ -580,7 +580,7 @@ public class BattleScene : MonoBehaviour
                     StopCoroutine(dialogRoutine);
                 dialogRoutine = StartCoroutine(WriteDialog(failMsg, textBattleMsg));
             });
-            seqFailPopcorn.AppendInterval((float)failMsg.Length * charInterval + 1.5f);
+            seqFailPopcorn.AppendInterval(failMsg.Length * charInterval + 1.5f);
             seqFailPopcorn.AppendCallback(() =>
             {
                 StartSecondTurn();
@@ -636,7 +636,7 @@ public class BattleScene : MonoBehaviour
         dialogRoutine = StartCoroutine(WriteDialog(msg, textBattleMsg));
 
         Sequence seqSaindo = DOTween.Sequence();
-        seqSaindo.AppendInterval((float)msg.Length * charInterval + 1.2f + addMsgInterval);
+        seqSaindo.AppendInterval(msg.Length * charInterval + 1.2f + addMsgInterval);
 
         if (aditionalSeq != null)
             seqSaindo.Append(aditionalSeq);
