@@ -251,17 +251,17 @@ public class BattleScene : MonoBehaviour
 
         textPlayerName.text = playerName;
 
-        var hud = player.GetComponent<VidaJogador>();
-        sliderPlayer.maxValue = hud.vidaMaxima;
-        sliderPlayer.value = hud.vidaAtual;
+        var vidaJogador = player.GetComponent<VidaJogador>();
+        sliderPlayer.maxValue = vidaJogador.vidaMaxima;
+        sliderPlayer.value = vidaJogador.vidaAtual;
         fillImgPlayer.color = gradientHealth.Evaluate(sliderPlayer.value / sliderPlayer.maxValue);
-        textCurrentHealth.text = hud.vidaAtual.ToString();
-        textMaxHealth.text = "/ " + hud.vidaMaxima;
+        textCurrentHealth.text = vidaJogador.vidaAtual.ToString();
+        textMaxHealth.text = "/ " + vidaJogador.vidaMaxima;
 
         playerAnim = players[idCharacter].GetComponent<Animator>();
         playerWeapon = players[idCharacter].GetComponentInChildren<IBattleWeapon>();
 
-        healthPlayer = hud.vidaAtual;
+        healthPlayer = vidaJogador.vidaAtual;
         initialHealthPlayer = healthPlayer;
 
         playerID = player.GetComponent<IdentificadorPlayer>().IdJogador;
