@@ -42,8 +42,8 @@ public class InimigoCagao : Explosivo {
         if (other.CompareTag("Player") && vidaInimigo.vidaAtual > 0) {
             // Touching a player kills this enemy right away, with no delay. Online it is sent to
             // all clients.
-            if(Photon.Pun.PhotonNetwork.OfflineMode) vidaInimigo.Morrer(false, -1);
-            else photonView.RPC("Morrer", Photon.Pun.RpcTarget.All, false, -1);
+            if(Photon.Pun.PhotonNetwork.OfflineMode) vidaInimigo.Morrer(false, Score.NINGUEM);
+            else photonView.RPC("Morrer", Photon.Pun.RpcTarget.All, false, Score.NINGUEM);
         }
     }
 
@@ -51,8 +51,8 @@ public class InimigoCagao : Explosivo {
         if(!Photon.Pun.PhotonNetwork.IsMasterClient) return;
 
         foreach (Collider c in colisores) {
-            // Other enemies take double damage; -2 is passed on to LevarDano as it stands.
-            if (afetarInimigo && c.CompareTag("Inimigo") && !c.isTrigger) c.GetComponent<VidaInimigo>().LevarDano(danoExplosao * 2, -2);
+            // Other enemies take double damage; Score.TODOS is passed on to LevarDano as it stands.
+            if (afetarInimigo && c.CompareTag("Inimigo") && !c.isTrigger) c.GetComponent<VidaInimigo>().LevarDano(danoExplosao * 2, Score.TODOS);
             else if (afetarPlayer && c.CompareTag("Player") && !c.isTrigger)
             {
                 // The screen gets dirty only when the hit was accepted.

@@ -43,8 +43,8 @@ public class InimigoExplosivo : Explosivo
         // Touching a player while alive makes it die and explode; the master sends it to everyone.
         if (other.CompareTag("Player") && vidaInimigo.vidaAtual > 0)
         {
-            if(Photon.Pun.PhotonNetwork.OfflineMode) vidaInimigo.Morrer(false, -1);
-            else photonView.RPC("Morrer", Photon.Pun.RpcTarget.All, false, -1);
+            if(Photon.Pun.PhotonNetwork.OfflineMode) vidaInimigo.Morrer(false, Score.NINGUEM);
+            else photonView.RPC("Morrer", Photon.Pun.RpcTarget.All, false, Score.NINGUEM);
         }
     }
 
@@ -55,7 +55,7 @@ public class InimigoExplosivo : Explosivo
         foreach (Collider c in colisores)
         {
             // Enemies take double damage; players take the base damage.
-            if (afetarInimigo && c.CompareTag("Inimigo") && !c.isTrigger) c.GetComponent<VidaInimigo>().LevarDano(danoExplosao * 2, -2);
+            if (afetarInimigo && c.CompareTag("Inimigo") && !c.isTrigger) c.GetComponent<VidaInimigo>().LevarDano(danoExplosao * 2, Score.TODOS);
             else if (afetarPlayer && c.CompareTag("Player") && !c.isTrigger) c.GetComponent<VidaJogador>().LevarDano(danoExplosao);
         }
     }
