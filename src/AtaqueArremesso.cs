@@ -69,7 +69,7 @@ public class AtaqueArremesso : MonoBehaviour {
         // The bomb prefab's own position acts as an extra offset from the origin sent in the RPC.
         GameObject bombaAtual = Instantiate(bomba, (ataqueOrigem + bomba.transform.position) + offset, ataqueRotacao);
 
-        bombaAtual.GetComponent<Explosivo>().SetDano(dano, -1);
+        bombaAtual.GetComponent<Explosivo>().SetDano(dano, Score.NINGUEM);
 
         bombaAtual.GetComponent<Rigidbody>().AddForce(ataqueDiagonal.normalized * forca);
     }

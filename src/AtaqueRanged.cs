@@ -70,7 +70,7 @@ public class AtaqueRanged : MonoBehaviour {
         // The projectile prefab's position is used as a spawn offset from the synced origin.
         Projetil p = Instantiate(projetil, ataqueOrigem + projetil.transform.position,
                    ataqueRotacao).GetComponent<Projetil>();
-        p.SetDano(dano, transform, -1);
+        p.SetDano(dano, transform, Score.NINGUEM);
     }
 
     private void OnEnable() {
