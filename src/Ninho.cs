@@ -63,7 +63,7 @@ public class Ninho : MonoBehaviour
             if (timerDano >= 0.5f)
             {
                 timerDano = 0;
-                vida.LevarDanoSemEfeito(danoPorInteracao, -1);
+                vida.LevarDanoSemEfeito(danoPorInteracao, Score.NINGUEM);
             }
 
             AtualizarCanvas();

@@ -11,6 +11,6 @@ public class TriggerMorte : MonoBehaviour
     {
         VidaInimigo vidaInimigo = other.GetComponent<VidaInimigo>();
         if (vidaInimigo != null)
-            vidaInimigo.Morrer(true, -1);
+            vidaInimigo.Morrer(true, Score.NINGUEM);
     }
 }
