@@ -26,7 +26,7 @@ public class Explosivo : MonoBehaviour
     public ScreenShake screenShake;
 
 
-    protected int idJogador = -2;
+    protected int idJogador = Score.TODOS;
 
     private int mascaraAtiravel;
     private EZObjectPool efeitoExplosaoPool;
