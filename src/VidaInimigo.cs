@@ -280,7 +280,7 @@ public class VidaInimigo : MonoBehaviour
 
     public void SetVidaMaxima() {
         // Example: round health 100 with multiplier 1.5 gives 150.
-        this.vidaMaxima = Mathf.RoundToInt((float) RoundManager.Instance.VidaInimigo * this.vidaMaximaMult);
+        this.vidaMaxima = Mathf.RoundToInt(RoundManager.Instance.VidaInimigo * this.vidaMaximaMult);
         this.vidaAtual = this.vidaMaxima;
     }
     public IEnumerator EfeitoDano() {
