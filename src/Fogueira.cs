@@ -18,20 +18,20 @@ public class Fogueira : MonoBehaviour {
                 if(Photon.Pun.PhotonNetwork.OfflineMode) 
                     
                 {   // Vai causar dano no player (ja que o jogador e o cliente) então acha a vida do jogador para causar dano
-                    VidaJogador __playerHealth = other.GetComponent<VidaJogador>();
+                    VidaJogador vidaJogador = other.GetComponent<VidaJogador>();
 
-                    if(__playerHealth.LevarDano(dano) && __playerHealth.estaMorto)
+                    if(vidaJogador.LevarDano(dano) && vidaJogador.estaMorto)
                     {
                         AchievementsManager.Instance.CheckCampfire();
                     }
                 }
                 else
                 {
-                    VidaJogador __playerHealth = other.GetComponent<VidaJogador>();
+                    VidaJogador vidaJogador = other.GetComponent<VidaJogador>();
 
                     // Online, the death is guessed from health minus damage, since estaMorto may
                     // not update right away.
-                    if(__playerHealth.LevarDano(dano) && (__playerHealth.vidaAtual - dano) <= 0)
+                    if(vidaJogador.LevarDano(dano) && (vidaJogador.vidaAtual - dano) <= 0)
                     {
                         AchievementsManager.Instance.CheckCampfire();
                     }
