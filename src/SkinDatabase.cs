@@ -18,10 +18,10 @@ public class SkinDatabase : MonoBehaviour
 
             // Loads the skin list from Resources/Skins/Skins, a JSON array with one Skin per
             // element.
-            JsonData emoteData = JsonMapper.ToObject(Resources.Load<TextAsset>("Skins/Skins").ToString());
-            for (int i = 0; i < emoteData.Count; i++)
+            JsonData skinData = JsonMapper.ToObject(Resources.Load<TextAsset>("Skins/Skins").ToString());
+            for (int i = 0; i < skinData.Count; i++)
             {
-                database.Add(JsonMapper.ToObject<Skin>(emoteData[i].ToJson()));
+                database.Add(JsonMapper.ToObject<Skin>(skinData[i].ToJson()));
             }
         }
         else
