@@ -45,9 +45,7 @@ public class SkinDatabase : MonoBehaviour
         {
             if (skin.ID == id)
             {
-                Skin newSkin = new Skin(skin);
-
-                return newSkin;
+                return new Skin(skin);
             }
         }
 
