@@ -122,8 +122,8 @@ public class Idioma : MonoBehaviour
         // stay as they were, so texts keep the old language or stay unset.
         if (System.IO.File.Exists(path))
         {
-            string dataAsJson = System.IO.File.ReadAllText(path, System.Text.Encoding.UTF8);
-            SetLocalizedText(dataAsJson);
+            string dataAsCsv = System.IO.File.ReadAllText(path, System.Text.Encoding.UTF8);
+            SetLocalizedText(dataAsCsv);
         }
         else
         {
