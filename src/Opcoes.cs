@@ -135,7 +135,7 @@ public class Opcoes : MonoBehaviour
     public GameLanguage IdiomaSelecionado { get; private set; }
 
     // Video
-    public int ShadowQuality { get; private set; } = 2;
+    public int ShadowQuality { get; private set; } = ShadowsQualityType.Medium;
     public int AntiAliasingQuality { get; private set; } = 1;
     public int AntiAliasingMode { get; private set; } = 1;
     public bool PostProcessing { get; private set; } = true;
@@ -173,7 +173,7 @@ public class Opcoes : MonoBehaviour
         textureQuality = PlayerPrefs.HasKey(KEY_TEXTURE) ? PlayerPrefs.GetInt(KEY_TEXTURE) : 2;
         AntiAliasingQuality = PlayerPrefs.HasKey(KEY_ANTI_ALIASING) ? PlayerPrefs.GetInt(KEY_ANTI_ALIASING) : 1;
         AntiAliasingMode = PlayerPrefs.HasKey(KEY_ANTI_ALIASING_MODE) ? PlayerPrefs.GetInt(KEY_ANTI_ALIASING_MODE) : 1;
-        ShadowQuality = PlayerPrefs.HasKey(KEY_SHADOW) ? PlayerPrefs.GetInt(KEY_SHADOW) : 2;
+        ShadowQuality = PlayerPrefs.HasKey(KEY_SHADOW) ? PlayerPrefs.GetInt(KEY_SHADOW) : ShadowsQualityType.Medium;
         PostProcessing = PlayerPrefs.HasKey(KEY_POST_PROCESSING) ? PlayerPrefs.GetInt(KEY_POST_PROCESSING) == 1 : true;
         AmbientOcclusion = PlayerPrefs.HasKey(KEY_AO) ? PlayerPrefs.GetInt(KEY_AO) == 1 : true;
         Bloom = PlayerPrefs.HasKey(KEY_BLOOM) ? PlayerPrefs.GetInt(KEY_BLOOM) == 1 : true;
@@ -537,13 +537,13 @@ public class Opcoes : MonoBehaviour
         switch (ShadowQuality)
         {
             #region BAIXO
-            case 0:
+            case ShadowsQualityType.Blob:
                 QualitySettings.shadows = UnityEngine.ShadowQuality.Disable;
                 break;
             #endregion
 
             #region MÉDIO
-            case 1:
+            case ShadowsQualityType.Low:
                 QualitySettings.shadows = UnityEngine.ShadowQuality.All;
                 QualitySettings.shadowCascades = 1;
                 QualitySettings.shadowResolution = ShadowResolution.Low;
@@ -551,7 +551,7 @@ public class Opcoes : MonoBehaviour
             #endregion
 
             #region ALTO
-            case 2:
+            case ShadowsQualityType.Medium:
             default:
                 QualitySettings.shadows = UnityEngine.ShadowQuality.All;
                 QualitySettings.shadowCascades = 1;
@@ -560,7 +560,7 @@ public class Opcoes : MonoBehaviour
             #endregion
 
             #region ÉPICO
-            case 3:
+            case ShadowsQualityType.High:
                 QualitySettings.shadows = UnityEngine.ShadowQuality.All;
                 QualitySettings.shadowCascades = 2;
                 QualitySettings.shadowResolution = ShadowResolution.High;
