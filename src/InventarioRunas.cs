@@ -186,7 +186,7 @@ public class InventarioRunas : MonoBehaviour
     {
         int index = GetIndex(runa);
 
-        if (runa.Tipo == 1 && index != -1)
+        if (runa.Tipo == (int) Runa.TipoRuna.EFEITO_GLOBAL && index != -1)
         {
             RunaData runaData = inventario[index];
 
@@ -302,7 +302,7 @@ public class InventarioRunas : MonoBehaviour
         {
             imageRuna.sprite = runa.GetSprite();
             textRunaNome.WriteString(runa.GetNome());
-            textRunaDesc.WriteString(runa.GetDescricao() + "\n" + (runa.Tipo == 0 ? Idioma.Instance.GetText("RUNA_FORTIFICADA") : Idioma.Instance.GetText("RUNA_FRAGIL")));
+            textRunaDesc.WriteString(runa.GetDescricao() + "\n" + (runa.Tipo == (int) Runa.TipoRuna.PESSOAL ? Idioma.Instance.GetText("RUNA_FORTIFICADA") : Idioma.Instance.GetText("RUNA_FRAGIL")));
 
             int permissao = runa.Permissoes[0]; //Runa tem apenas 1 Permissao
             for (int i = 0; i < avatares.Length; i++)

@@ -107,7 +107,7 @@ public class LojaRunas : MonoBehaviour
             slot.SetRune(runas[i],i);
             slots.Add(slot);
 
-            if(runas[i].Tipo == 0)
+            if(runas[i].Tipo == (int) Runa.TipoRuna.PESSOAL)
             {
                 if(InventarioRunas.Instance.ExisteNoInventario(runas[i]) || InventarioRunas.Instance.ExisteNaSelecao(runas[i]))
                 {
@@ -128,7 +128,7 @@ public class LojaRunas : MonoBehaviour
         {
             SoundManager.Instance.PlaySFX(1);
             InventarioRunas.Instance.AddRuna(runa.ID);
-            if(runa.Tipo == 0)
+            if(runa.Tipo == (int) Runa.TipoRuna.PESSOAL)
             {
                 slots[indexSlot].gameObject.SetActive(false);
                 if(InputUI.Instance.IsUsingJoystick)
@@ -157,7 +157,7 @@ public class LojaRunas : MonoBehaviour
         {
             imageRuna.sprite = runa.GetSprite();
             textRunaNome.WriteString(runa.GetNome());
-            textRunaDesc.WriteString(runa.GetDescricao() + "\n" + (runa.Tipo == 0 ? Idioma.Instance.GetText("RUNA_FORTIFICADA") : Idioma.Instance.GetText("RUNA_FRAGIL")));
+            textRunaDesc.WriteString(runa.GetDescricao() + "\n" + (runa.Tipo == (int) Runa.TipoRuna.PESSOAL ? Idioma.Instance.GetText("RUNA_FORTIFICADA") : Idioma.Instance.GetText("RUNA_FRAGIL")));
 
             int permissao = runa.Permissoes[0]; //Runa tem apenas 1 Permissao
             for (int i = 0; i < avatares.Length; i++)
