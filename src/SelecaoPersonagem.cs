@@ -138,7 +138,7 @@ public class SelecaoPersonagem : MonoBehaviour, ICharacterSelection
             // the camera uses the lobby framing.
             personagens[ultimoSelecionado].gameObject.SetActive(false);
             personagens[Personagem].gameObject.SetActive(true);
-            menuPrincipal.FocarPersonagem(0, 1.5f, 7);
+            menuPrincipal.FocarPersonagem(0, 1.5f, Lobby.CameraID);
         }
         else
         {
