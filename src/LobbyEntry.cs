@@ -73,7 +73,7 @@ public class LobbyEntry : MonoBehaviour
         actorNumber = player.ActorNumber;
 
         // Personagem
-        bool onLobby = player.CustomProperties.ContainsKey("onLobby") ? (bool)player.CustomProperties["onLobby"] : false;
+        bool onLobby = player.CustomProperties.ContainsKey(Lobby.KEY_LOBBY_READY) ? (bool)player.CustomProperties[Lobby.KEY_LOBBY_READY] : false;
 
         entryBackground.color = colorDefault;
 
@@ -155,7 +155,7 @@ public class LobbyEntry : MonoBehaviour
                     renderer.material = materialNotReady;
             }
 
-            int skinID = player.CustomProperties.ContainsKey("skin") ? (int)player.CustomProperties["skin"] : -1;
+            int skinID = player.CustomProperties.ContainsKey(Lobby.KEY_SKIN) ? (int)player.CustomProperties[Lobby.KEY_SKIN] : -1;
 
             if(skinID != -1)
             {
