@@ -411,7 +411,7 @@ public class Lobby : MonoBehaviourPunCallbacks
 
         playerProp.Add(KEY_SKIN, SkinSelection.Instance.GetEquippedSkinID(selecaoPersonagem.Personagem));
 
-        playerProp.Add("playerReadySpawn", false);
+        playerProp.Add(RoundManager.READY_TO_SPAWN, false);
         // Marks this player ready in the lobby; AllPlayerReady treats a missing key the same as
         // false.
         playerProp.Add(KEY_LOBBY_READY, true);
