@@ -672,7 +672,7 @@ public class GameManager : MonoBehaviourPunCallbacks, IOnEventCallback
         Hashtable customProps = new Hashtable()
         {
             { GAME_ENDED, value },
-            { "onLobby", false }
+            { Lobby.KEY_LOBBY_READY, false }
         };
         PhotonNetwork.LocalPlayer.SetCustomProperties(customProps);
     }
