@@ -358,7 +358,7 @@ public class GameManager : MonoBehaviourPunCallbacks, IOnEventCallback
     public void MostrarSelecaoPersonagem()
     {
         //Impede que se adicione jogadores caso ja existam 4 no local
-        if (JogoPausado || TotalPlayersLocal() == 4 || !ExisteJogadorVivo())
+        if (JogoPausado || TotalPlayersLocal() == PlayerManager.MAX_PLAYERS || !ExisteJogadorVivo())
         {
             return;
         }
