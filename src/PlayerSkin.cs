@@ -38,7 +38,7 @@ public class PlayerSkin : MonoBehaviour
         {
             Player player = view.Owner;
 
-            int id = player.CustomProperties.ContainsKey("skin") ? (int)player.CustomProperties["skin"] : -1;
+            int id = player.CustomProperties.ContainsKey(Lobby.KEY_SKIN) ? (int)player.CustomProperties[Lobby.KEY_SKIN] : -1;
 
             if (id != -1)
             {
